@@ -398,7 +398,7 @@ namespace SYTAREX.UI.HTML
         {
             try
             {
-                string FileName = Services.Utility.FormatTempFileName("Busy.gif", "");
+                string FileName = Utility.FormatTempFileName("Busy.gif", "");
                 SYTAREX.UI.Properties.Resources.Busy.Save(FileName);
                 Image(FileName);
             }

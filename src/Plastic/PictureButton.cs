@@ -12,7 +12,7 @@ using SYTAREX.UI.Properties;
 namespace SYTAREX.UI.Plastic
 {
 	[ToolboxBitmap("P:\\SYTAREX\\Library\\UI\\Plastic\\PictureButton\\PictureButton.toolbox.png"), DefaultEvent("Click")]
-	[Designer(typeof(sytarexPlasticDescriptionButtonDesigner))]
+	[Designer(typeof(SYTAREX.UI.Misc.SquaredControlDesigner))]
 	
 	public class PictureButton : Control
 	{
