@@ -84,13 +84,13 @@ namespace SYTAREX.UI.Style {
         private StyleAlignments MouseStyleAlignment(System.Windows.Forms.MouseEventArgs e) {
             var intXAlign = 0;
             var intYAlign = 0;
-            // The middle band includes both of its edges. When big, x = 22 still maps to the
-            // centre column and x = 23 maps to the right one.
-            if (e.X >= CELL_SIZE && e.X <= CELL_SIZE * 2)
+            // The middle band ends where the drawn third cell starts. When big, x = 21 still maps
+            // to the centre column and x = 22 maps to the right one.
+            if (e.X >= CELL_SIZE && e.X < CELL_SIZE * 2)
                 intXAlign = 1;
-            else if (e.X > CELL_SIZE * 2)
+            else if (e.X >= CELL_SIZE * 2)
                 intXAlign = 2;
-            if (e.Y >= CELL_SIZE && e.Y <= CELL_SIZE * 2)
+            if (e.Y >= CELL_SIZE && e.Y < CELL_SIZE * 2)
                 intYAlign = 1;
             else if (e.Y >= CELL_SIZE * 2)
                 intYAlign = 2;
