@@ -4,8 +4,9 @@
  * hands out plain flat-colour icons, one for a directory and another for a file, 16 px for
  * SHGFI_SMALLICON and 32 px otherwise. Under Mono on Linux an HICON is a libgdiplus GpBitmap, so
  * the icon is a bitmap made with libgdiplus (linked as libgdiplus.so.0, no header: the few
- * prototypes are declared below), which it starts itself if System.Drawing has not yet. Without SHGFI_USEFILEATTRIBUTES the path must exist, as for the
- * shell; else the call fails and answers 0.
+ * prototypes are declared below), which it starts itself if System.Drawing has not yet.
+ * Without SHGFI_USEFILEATTRIBUTES the path must exist, as for the shell; else the call fails and
+ * answers 0.
  */
 #include <string.h>
 #include <sys/stat.h>
