@@ -1,0 +1,39 @@
+using System;
+using System.Drawing;
+
+namespace SYTAREX.UI.Popups
+{
+    /// <summary>
+    /// The tip of one component for SuperTooltip. The first line of TipText is the Title, the lines
+    /// after it the Description.
+    /// </summary>
+    public class ToolTipInfo
+    {
+        public ToolTipInfo(string TipText)
+        {
+            this.TipText = TipText;
+        }
+
+        public string TipText { get; set; }
+
+        public Bitmap Image { get; set; }
+
+        public string Title
+        {
+            get
+            {
+                int i = TipText.IndexOf('\n');
+                return i < 0 ? TipText : TipText.Substring(0, i);
+            }
+        }
+
+        public string Description
+        {
+            get
+            {
+                int i = TipText.IndexOf('\n');
+                return i < 0 ? "" : TipText.Substring(i + 1);
+            }
+        }
+    }
+}
