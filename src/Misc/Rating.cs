@@ -20,6 +20,7 @@ namespace SYTAREX.UI.Misc
 			SetStyle(ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer | ControlStyles.SupportsTransparentBackColor, true);
 
 			InitializeComponent();
+			UpdateMaxCharSize();
 		}
 
 		public string Dot
