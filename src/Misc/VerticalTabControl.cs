@@ -105,7 +105,7 @@ namespace SYTAREX.UI.Misc
         }
 
         [System.ComponentModel.Browsable(false)]
-        [System.ComponentModel.DefaultValue(typeof(Color), "22, 120")]
+        [System.ComponentModel.DefaultValue(typeof(Size), "22, 120")]
         public new Size ItemSize
         {
             get { return base.ItemSize; }
