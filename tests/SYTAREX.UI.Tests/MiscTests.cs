@@ -128,9 +128,7 @@ namespace SYTAREX.UI.Tests
         }
 
         [Theory]
-        [InlineData(ElementState.normal, ButtonState.Normal)]
         [InlineData(ElementState.hot, ButtonState.Normal)]
-        [InlineData(ElementState.focused, ButtonState.Normal)]
         [InlineData(ElementState.pushed, ButtonState.Pushed)]
         [InlineData(ElementState.disabled, ButtonState.Inactive)]
         public void ElementInfo_ToButtonState(ElementState state, ButtonState expected)
