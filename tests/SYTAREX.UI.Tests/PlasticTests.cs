@@ -293,6 +293,7 @@ namespace SYTAREX.UI.Tests
             {
                 foreach (Form f in Application.OpenForms)
                 {
+                    if (!f.GetType().FullName.Contains("MessageBox")) continue;
                     // Mono's message box paints its text: read it from the form's string fields.
                     foreach (var fi in f.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
                         if (fi.FieldType == typeof(string)) shown += fi.GetValue(f);
