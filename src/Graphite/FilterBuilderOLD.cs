@@ -221,7 +221,7 @@ namespace SYTAREX.UI.Graphite
         {
             return _Fields.GetFieldInfoByCaption(key);
         }
-        private void GetFieldListItems(string FieldName, out string[] Items)
+        internal void GetFieldListItems(string FieldName, out string[] Items)
         {
             Items = null;
             // Items stays null when no handler is attached.
