@@ -465,8 +465,8 @@ namespace SYTAREX.UI.Graphite
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.Silver;
-            this.Controls.Add(this.panelFields);
             this.Controls.Add(this.panelHeader);
+            this.Controls.Add(this.panelFields);
             this.Name = "FilterBuilder";
             this.Size = new System.Drawing.Size(898, 154);
             this.panelHeader.ResumeLayout(false);
