@@ -203,7 +203,7 @@ namespace SYTAREX.UI.Graphite
             // The new row becomes the tracked last row and, through BringToFront, index 0 of
             // panelFields.Controls.
             _LastFilterItem = new FilterItem(this);
-            _LastFilterItem.ShowRemove = true;
+            _LastFilterItem.ShowRemove = panelFields.Controls.Count > 0;
             _LastFilterItem.UpdateCriteria();
             _LastFilterItem.Dock = DockStyle.Top;
             panelFields.Controls.Add(_LastFilterItem);
@@ -269,6 +269,7 @@ namespace SYTAREX.UI.Graphite
         {
             panelFields.SuspendLayout();
             panelFields.Controls.Remove(Item);
+            if (panelFields.Controls.Count == 1) ((FilterItem)panelFields.Controls[0]).ShowRemove = false;
             Item.Terminate();
             Item.Dispose();
             OnChanged();
