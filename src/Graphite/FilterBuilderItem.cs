@@ -203,10 +203,15 @@ namespace SYTAREX.UI.Graphite
                 _filterBuilder.RaiseEnterPressed();
         }
 
+        /// <summary>
+        /// Removing a row changes the filter, so Changed follows.
+        /// </summary>
         void btnRemove_Click(object sender, EventArgs e)
         {
-            if (_filterBuilder != null)
-                _filterBuilder.RemoveCriteria(this);
+            FilterBuilder filterBuilder = _filterBuilder;
+            if (filterBuilder == null) return;
+            filterBuilder.RemoveCriteria(this);
+            filterBuilder.FilterItemChanged(this);
         }
     }
 }
