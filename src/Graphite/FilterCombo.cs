@@ -22,6 +22,13 @@ namespace SYTAREX.UI.Graphite
                     | ControlStyles.ResizeRedraw, true);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                _menu.Dispose();
+            base.Dispose(disposing);
+        }
+
         public List<string> ListItems
         {
             get { return _listItems; }
