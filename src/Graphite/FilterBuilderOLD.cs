@@ -203,7 +203,7 @@ namespace SYTAREX.UI.Graphite
             // The new row becomes the tracked last row and, through BringToFront, index 0 of
             // panelFields.Controls.
             _LastFilterItem = new FilterItem(this);
-            _LastFilterItem.ShowRemove = true;
+            _LastFilterItem.ShowRemove = panelFields.Controls.Count > 0;
             _LastFilterItem.UpdateCriteria();
             _LastFilterItem.Dock = DockStyle.Top;
             panelFields.Controls.Add(_LastFilterItem);
@@ -221,7 +221,7 @@ namespace SYTAREX.UI.Graphite
         {
             return _Fields.GetFieldInfoByCaption(key);
         }
-        private void GetFieldListItems(string FieldName, out string[] Items)
+        internal void GetFieldListItems(string FieldName, out string[] Items)
         {
             Items = null;
             // Items stays null when no handler is attached.
@@ -269,6 +269,7 @@ namespace SYTAREX.UI.Graphite
         {
             panelFields.SuspendLayout();
             panelFields.Controls.Remove(Item);
+            if (panelFields.Controls.Count == 1) ((FilterItem)panelFields.Controls[0]).ShowRemove = false;
             Item.Terminate();
             Item.Dispose();
             OnChanged();
@@ -465,8 +466,8 @@ namespace SYTAREX.UI.Graphite
             // 
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.Silver;
-            this.Controls.Add(this.panelFields);
             this.Controls.Add(this.panelHeader);
+            this.Controls.Add(this.panelFields);
             this.Name = "FilterBuilder";
             this.Size = new System.Drawing.Size(898, 154);
             this.panelHeader.ResumeLayout(false);
