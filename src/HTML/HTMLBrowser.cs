@@ -568,8 +568,8 @@ namespace SYTAREX.UI.HTML
                                 }
                             }
                             
-                            if(IsNumeric(val)) {
-                                TableCell(bgcolor + style, string.Format("{0:###,###,###,##0.##}", double.Parse(val)));
+                            if(IsNumeric(val) && !links.Contains(c.ColumnName)) {
+                                TableCell(bgcolor + style, string.Format("{0:###,###,###,##0.##}", double.Parse(val, NumberStyles.Any, CultureInfo.CurrentCulture)));
                             }
                             else {
                                 var cellValue = row[c.ColumnName];
@@ -725,7 +725,7 @@ namespace SYTAREX.UI.HTML
         }
 
         private void browser_Navigating(object sender, WebBrowserNavigatingEventArgs e) {
-           var URL = e.Url.ToString();
+           var URL = e.Url.OriginalString;
 
             if(URL.ToLower().Contains("find://")) {
                 URL = URL.Substring(URL.IndexOf("find://"));

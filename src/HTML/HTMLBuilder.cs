@@ -497,12 +497,12 @@ namespace SYTAREX.UI.HTML
                         }
                         else
                         {                            
-                            if (IsNumeric(Value))
+                            if (IsNumeric(Value) && !Links.Contains(Column.ColumnName))
                             {
                                 // Groups thousands and keeps up to two decimals: 1234567.891
                                 // becomes "1,234,567.89", with separators from the current
                                 // culture.
-                                TableCell(strClass + strStyle, string.Format("{0:###,###,###,##0.##}", double.Parse(Value)));
+                                TableCell(strClass + strStyle, string.Format("{0:###,###,###,##0.##}", double.Parse(Value, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.CurrentCulture)));
                             }
                             else
                             {

@@ -22,10 +22,12 @@ namespace SYTAREX.UI.Tests
         {
             var t = new DataTable();
             t.Columns.Add("Name"); t.Columns.Add("Amount", typeof(double)); t.Columns.Add("Created", typeof(DateTime));
-            t.Columns.Add("PayDate", typeof(int)); t.Columns.Add("Id");
-            t.Rows.Add("<b>A&B</b>", 1234567.891, new DateTime(2024, 1, 31), 20240229, "K7");
-            t.Rows.Add("Zed", 5, new DateTime(2023, 5, 6), 20230101, DBNull.Value);
-            t.Rows.Add("Zed", 6, new DateTime(2023, 5, 7), 20230102, "K9");
+            t.Columns.Add("PayDate", typeof(int)); t.Columns.Add("Id"); t.Columns.Add("OrderNo", typeof(int));
+            t.Rows.Add("<b>A&B</b>", 1234567.891, new DateTime(2024, 1, 31), 20240229, "K7", 4711);
+            t.Rows.Add("Zed", 5, new DateTime(2023, 5, 6), 20230101, DBNull.Value, 1);
+            t.Rows.Add("Zed", 6, new DateTime(2023, 5, 7), 20230102, "K9", 2);
+            // Text that IsNumeric accepts and a PayDate of 0 ("no date"): neither may cut the table.
+            t.Rows.Add("(42)", 5.5, new DateTime(2023, 5, 8), 0, "K10", 3);
             return t;
         }
 
@@ -55,9 +57,9 @@ namespace SYTAREX.UI.Tests
         public void Builder_AddTable_HeaderRowsInViewOrder_TintNumbersDatesLinksEmptyAndEncoding()
         {
             var b = new HTMLBuilder();
-            b.AddTable(new DataView(Data(), "", "Amount DESC", DataViewRowState.CurrentRows), "Id");
+            b.AddTable(new DataView(Data(), "", "Amount DESC", DataViewRowState.CurrentRows), "Id,OrderNo");
             string[] r = Rows(b.ToString());
-            Assert.Equal(5, r.Length);
+            Assert.Equal(6, r.Length);
             Assert.Contains("<TD nowrap bgcolor=\"#000080\"><font color=\"#FFFFFF\"><b>Name</b></font></TD>", r[1]);
             Assert.Contains("bgcolor=\"#F7F3F7\"", r[2]);
             Assert.DoesNotContain("#FFFFFF", r[2]);
@@ -68,9 +70,13 @@ namespace SYTAREX.UI.Tests
             Assert.Contains(">2024.01.31</TD>", r[2]);
             Assert.Contains(">2024.02.29</TD>", r[2]);
             Assert.Contains("><a href=\"find://K7\">K7</a></TD>", r[2]);
+            Assert.Contains("><a href=\"find://4711\">4711</a></TD>", r[2]);
             Assert.Contains(">6</TD>", r[3]);
-            Assert.Contains(">&nbsp;</a></TD>", r[4]);
-            Assert.DoesNotContain("&amp;nbsp;", r[4]);
+            Assert.Contains(">-42</TD>", r[4]);
+            Assert.Contains(">0001.01.01</TD>", r[4]);
+            Assert.Contains(">&nbsp;</a></TD>", r[5]);
+            Assert.DoesNotContain("&amp;nbsp;", r[5]);
+            Assert.Contains("</TABLE>", r[5]);
         }
 
         [Fact]
@@ -135,19 +141,22 @@ namespace SYTAREX.UI.Tests
         public void Browser_AddTable_UniqueFieldsDropRepeatedValues()
         {
             var b = new HTMLBrowser();
-            b.AddTable(Data(), "Id", "Name");
+            b.AddTable(Data(), "Id,OrderNo", "Name");
             string[] r = Rows(b.ToString());
-            Assert.Equal(4, r.Length);
+            Assert.Equal(5, r.Length);
             Assert.Contains(">1,234,567.89</TD>", r[2]);
             Assert.Contains("<a href=\"find://K7\">K7</a>", r[2]);
+            Assert.Contains("<a href=\"find://4711\">4711</a>", r[2]);
             Assert.Contains(">5</TD>", r[3]);
             Assert.Contains(">&nbsp;</a></TD>", r[3]);
+            Assert.Contains(">-42</TD>", r[4]);
+            Assert.Contains("</TABLE>", r[4]);
         }
 
         [Theory]
-        [InlineData("find://4711/", "4711", null)]
+        [InlineData("find://Ab12/", "Ab12", null)]
         [InlineData("file:///tmp/find://K7", "K7", null)]
-        [InlineData("cmd://refresh/x", null, "refreshx")]
+        [InlineData("cmd://Refresh/x", null, "Refreshx")]
         [InlineData("file:///tmp/page.html", null, null)]
         public void Browser_Navigating_LinksCancelledAndRaised(string url, string find, string cmd)
         {

@@ -16,6 +16,9 @@ namespace SYTAREX.UI.Tests
             Assert.Equal(DateTime.MinValue, SafeDataCaster.ToDateTime(DBNull.Value));
             Assert.Equal(d.Date, SafeDataCaster.ToDateTime(20240131));
             Assert.Equal(d.Date, SafeDataCaster.ToDateTime(d.ToString("d")));
+            Assert.Equal(DateTime.MinValue, SafeDataCaster.ToDateTime(0));
+            Assert.Equal(DateTime.MinValue, SafeDataCaster.ToDateTime((short)5));
+            Assert.Equal(DateTime.MinValue, SafeDataCaster.ToDateTime("no date"));
         }
 
         [Fact]
