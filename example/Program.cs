@@ -37,6 +37,7 @@ namespace SYTAREX.UI.Example
             foreach (DataColumn column in orders.Columns)
                 filter.AddField(column);
             filter.Changed += sender => where.Text = "Where: " + filter.Where;
+            filter.FilterHightChanged += sender => where.Text = "Where: " + filter.Where;
 
             StyleAlignment alignment = new StyleAlignment { Location = new Point(360, 45) };
             alignment.Changed += (s, e) => status.Text = "Alignment: " + alignment.Alignment;
