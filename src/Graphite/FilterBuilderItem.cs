@@ -121,8 +121,8 @@ namespace SYTAREX.UI.Graphite
         /// <summary>
         /// The operator's expression for each value, written as a literal: text and dates quoted
         /// with a single quote doubled, numbers and dates re-written from their parsed value (a
-        /// value that does not parse is left out). Several values are joined with OR in
-        /// parentheses; no value gives "".
+        /// value that does not parse is left out). Several values are joined in parentheses with
+        /// the operator's Join (AND under "<>", so each value is excluded), else OR; no value gives "".
         /// </summary>
         public string Where
         {
@@ -130,13 +130,14 @@ namespace SYTAREX.UI.Graphite
             {
                 if (_field == null || cboOperator.SelectedIndex < 0) return "";
                 string expression = _operators[cboOperator.SelectedIndex].GetAttribute("Expression");
+                string join = _operators[cboOperator.SelectedIndex].GetAttribute("Join");
                 List<string> parts = new List<string>();
                 foreach (string value in Value.Split(';'))
                 {
                     string literal = Literal(value.Trim());
                     if (literal != null) parts.Add(String.Format(expression, _field.Name, literal));
                 }
-                if (parts.Count > 1) return "(" + String.Join(" OR ", parts.ToArray()) + ")";
+                if (parts.Count > 1) return "(" + String.Join(join.Length > 0 ? " " + join + " " : " OR ", parts.ToArray()) + ")";
                 return parts.Count == 1 ? parts[0] : "";
             }
         }

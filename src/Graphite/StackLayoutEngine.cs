@@ -6,7 +6,8 @@ namespace SYTAREX.UI.Graphite
 {
     /// <summary>
     /// Lays the visible children out top to bottom in Controls order, each as wide as the display
-    /// rectangle and keeping its own height.
+    /// rectangle and keeping its own height; a child docked Fill takes the height left below the
+    /// children before it.
     /// </summary>
     public class StackLayoutEngine : LayoutEngine
     {
@@ -19,8 +20,9 @@ namespace SYTAREX.UI.Graphite
             foreach (Control child in parent.Controls)
             {
                 if (!child.Visible) continue;
-                child.SetBounds(r.Left, y, r.Width, child.Height);
-                y += child.Height;
+                int height = child.Dock == DockStyle.Fill ? System.Math.Max(0, r.Bottom - y) : child.Height;
+                child.SetBounds(r.Left, y, r.Width, height);
+                y += height;
             }
             return false;
         }

@@ -124,7 +124,7 @@ namespace SYTAREX.UI.Tests
             Assert.Equal(a.Where, b.Where);
 
             b.XML = "<Criteria><Field Name=\"A\" Operator=\"&lt;&gt;\" Value=\"x&amp;&amp;y||z\"/><Field Name=\"Nope\" Value=\"1\"/></Criteria>";
-            Assert.Equal("(A <> 'x' OR A <> 'y' OR A <> 'z')", b.Where);
+            Assert.Equal("(A <> 'x' AND A <> 'y' AND A <> 'z')", b.Where);
             Assert.Equal(2, b.Controls.Count);
             Assert.Null(b.AddCriteria("Nope"));
             Assert.False(b.SetCriteria("Nope", "1"));
@@ -217,7 +217,11 @@ namespace SYTAREX.UI.Tests
             Assert.Equal(3 * 24 + 1, a.FilterHeight);
             a.ShowHeader = true;
             a.ShowHeader = false;
-            Assert.Equal(0, ((Control)Ui.Field(a, "panelFields")).Top);
+            Control panel = (Control)Ui.Field(a, "panelFields");
+            Assert.Equal(0, panel.Top);
+            a.Height = a.FilterHeight;
+            Assert.Equal(a.Height, panel.Bottom);
+            Assert.True(Rows(a).Cast<Control>().Max(row => row.Bottom) <= panel.Height);
             b.XML = a.XML;
             Assert.Equal(a.XML, b.XML);
             Assert.Equal("N = 1\r\n  AND A LIKE 'x%'", b.Where);
