@@ -19,6 +19,8 @@ namespace SYTAREX.UI.Popups
             ToolStripControlHost host = new ToolStripControlHost(content);
             host.Padding = host.Margin = Padding.Empty;
             host.AutoSize = false;
+            // Top-left, so content resized after this stays at (0, 0) and not centred on its old size.
+            host.ControlAlign = ContentAlignment.TopLeft;
             Items.Add(host);
             ResizeContents();
         }

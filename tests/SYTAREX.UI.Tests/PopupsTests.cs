@@ -150,6 +150,7 @@ namespace SYTAREX.UI.Tests
                 Assert.False(((Timer)Ui.Field(tip, "timer")).Enabled);
                 Assert.Equal(tip.PointToScreen(new Point(0, 16)), popup.Location);
                 Assert.Equal(new Size(200, 90), content.Size);
+                Assert.Equal(new Rectangle(Point.Empty, popup.Size), content.Bounds);
                 Assert.Equal(Res.GetString("InfoTipTemplate").Replace("%%Body%%", "<b>Hi</b>"), engine.Html);
                 Ui.Leave(tip);
                 Assert.Equal(Art("BulbOn"), Bulb(tip));
@@ -205,6 +206,7 @@ namespace SYTAREX.UI.Tests
                 Assert.Equal("First line\nSecond line", Text(tips, "_strDescription"));
                 Assert.Same(img, Ui.Field(content, "_bmpImage"));
                 Assert.Equal(item ? tsb.Bounds.Width : 300, content.Width);
+                Assert.Equal(new Rectangle(Point.Empty, popup.Size), content.Bounds);
             }
         }
 
@@ -260,6 +262,7 @@ namespace SYTAREX.UI.Tests
             Assert.True(popup.Visible);
             Assert.Equal(new Point(100, 120), popup.Location);
             Assert.Equal(320, ((Control)Ui.Field(tips, "_tipContent")).Width);
+            Assert.Equal(new Rectangle(Point.Empty, popup.Size), ((Control)Ui.Field(tips, "_tipContent")).Bounds);
             Assert.Equal("Body", Text(tips, "_strDescription"));
             tips.HideTooltip();
             Assert.False(popup.Visible);
