@@ -309,31 +309,48 @@ namespace SYTAREX.UI.Tests
         }
 
         [Fact]
-        public void GalleryItem_HeightAndPaint()
+        public void GalleryItem_HeightIsTextOrPaddedImage()
         {
             var item = new GalleryItem("k", "Caption", "Description") { Width = 200 };
-            int textHeight = item.Client.Height;
-            Assert.True(textHeight > 12);
+            Assert.True(item.Client.Height > 12);
             item.ImagePad = new Size(2, 30);
             item.Image = MakeGlyph(Color.Green);
             Assert.Equal(16 + 60, item.Client.Height);
-            item.Client.Width = 200;
+        }
 
-            Func<bool, bool, bool, Color, Bitmap> paint = (over, down, selected, sep) =>
+        [Fact]
+        public void GalleryList_StacksItemsAtItsWidthPaintsAndClickSelects()
+        {
+            var list = new GalleryList { Size = new Size(200, 300), SeperatorColor = Color.Red };
+            GalleryItem a = new GalleryItem("a", "First", "Description");
+            GalleryItem b = new GalleryItem("b", "Second", "Description", MakeGlyph(Color.Green)) { ImagePad = new Size(2, 30) };
+            list.Items.AddRange(new[] { a, b });
+            GalleryItem picked = null; int events = 0;
+            list.ItemSelected += (s, e) => { events++; picked = list.SelectedItem; };
+            using (Ui.Host(list))
             {
-                var bmp = new Bitmap(200, 80);
-                using (var g = Graphics.FromImage(bmp))
-                    item.Paint(new PaintEventArgs(g, new Rectangle(0, 0, 200, 80)), over, down, Color.White, sep, selected, true);
-                return bmp;
-            };
-            Bitmap plain = paint(false, false, false, Color.Empty);
-            Assert.Equal(Color.White.ToArgb(), plain.GetPixel(150, 70).ToArgb());
-            Assert.Equal(Color.Green.ToArgb(), plain.GetPixel(5, 35).ToArgb());
-            Assert.Equal(Color.Red.ToArgb(), paint(false, false, false, Color.Red).GetPixel(150, 75).ToArgb());
-            Assert.Equal(Color.RoyalBlue.ToArgb(), paint(false, false, true, Color.Empty).GetPixel(150, 70).ToArgb());
-            Bitmap hover = paint(true, false, true, Color.Empty), pressed = paint(true, true, false, Color.Empty);
-            Assert.NotEqual(Color.RoyalBlue.ToArgb(), hover.GetPixel(150, 70).ToArgb());
-            Assert.NotEqual(hover.GetPixel(150, 70), pressed.GetPixel(150, 70));
+                Bitmap plain = Ui.Render(list);
+                Assert.Equal(new Rectangle(0, 0, 200, a.Client.Height), a.Client);
+                Assert.Equal(new Rectangle(0, a.Client.Bottom, 200, 76), b.Client);
+                Assert.Equal(Color.White.ToArgb(), plain.GetPixel(150, b.Client.Top + 40).ToArgb());
+                Assert.Equal(Color.Green.ToArgb(), plain.GetPixel(5, b.Client.Top + 35).ToArgb());
+                Assert.Equal(Color.Red.ToArgb(), plain.GetPixel(150, a.Client.Bottom - 1).ToArgb());
+                Ui.Move(list, 100, 5);
+                Assert.NotEqual(Color.White.ToArgb(), Ui.Render(list).GetPixel(150, 5).ToArgb());
+
+                Ui.Click(list, 100, b.Client.Top + 5);
+                Assert.Equal(1, events);
+                Assert.Same(b, picked);
+                Ui.Leave(list);
+                Bitmap selected = Ui.Render(list);
+                Assert.Equal(Color.RoyalBlue.ToArgb(), selected.GetPixel(150, b.Client.Top + 40).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), selected.GetPixel(150, 5).ToArgb());
+
+                list.Height = 50;
+                Ui.Render(list);
+                Assert.True(((Control)Ui.Field(list, "_scroll")).Visible);
+                Assert.True(b.Client.Width < 200);
+            }
         }
 
         [Fact]
