@@ -327,6 +327,8 @@ namespace SYTAREX.UI.Tests
             list.Items.AddRange(new[] { a, b });
             GalleryItem picked = null; int events = 0;
             list.ItemSelected += (s, e) => { events++; picked = list.SelectedItem; };
+            // The real pointer, left anywhere by another test, must not hover an item.
+            Cursor.Position = new Point(0, 0);
             using (Ui.Host(list))
             {
                 Bitmap plain = Ui.Render(list);
