@@ -66,6 +66,7 @@ namespace SYTAREX.UI.HTML
             Body();
         }
         public void HTMLStart(string Title, string Styles) {
+            mintIndent = 0;
             strHTML = new StringBuilder("");
             this.Title = Title;
             this.HTML();
@@ -610,7 +611,7 @@ namespace SYTAREX.UI.HTML
         #region BrowserControlUtilities
         private string _strFileName;
         public void Render() {
-            _strFileName = System.IO.Path.GetTempPath() + Title + ".html";
+            _strFileName = Utility.FormatTempFileName(string.Join("_", Title.Split(Path.GetInvalidFileNameChars())) + ".html");
             StreamWriter f = new StreamWriter(_strFileName);
             f.Write(strHTML.ToString());
             f.Close();

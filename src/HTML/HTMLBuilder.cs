@@ -55,6 +55,7 @@ namespace SYTAREX.UI.HTML
 
         public void HTMLStart(string Title, string Styles)
         {
+            mintIndent = 0;
             strHTML = new StringBuilder("");
             this.Title = Title;
             HTML();
@@ -491,7 +492,7 @@ namespace SYTAREX.UI.HTML
                         if (Column.DataType == typeof(DateTime)) {
                             TableCell(strClass + strStyle, SafeDataCaster.ToDateTime(DataRow[Column.ColumnName]).ToString(_strDateFormat));
                         } else 
-                        if (Column.ColumnName.ToLower().Contains("date") && (Column.DataType == typeof(int) || Column.DataType == typeof(short) || Column.DataType == typeof(int) ))
+                        if (Column.ColumnName.ToLower().Contains("date") && (Column.DataType == typeof(int) || Column.DataType == typeof(short) || Column.DataType == typeof(long) ))
                         {
                             TableCell(strClass + strStyle, SafeDataCaster.ToDateTime(DataRow[Column.ColumnName]).ToString(_strDateFormat));
                         }
