@@ -60,8 +60,8 @@ namespace SYTAREX.UI.Plastic {
                     , PlasticGradientRenderer.ColorsSelected, ButtonBorders.Full);
 
             } else {
-                var myBrushGrey = new LinearGradientBrush(rect, Parent._colorBlockTop, Parent._colorBlockBottom, 90.0f);
-                g.FillPath(myBrushGrey, myPath);
+                using (var myBrushGrey = new LinearGradientBrush(rect, Parent._colorBlockTop, Parent._colorBlockBottom, 90.0f))
+                    g.FillPath(myBrushGrey, myPath);
 
             }
             // Clips the image and text to the rounded block so long titles or descriptions cannot
@@ -72,8 +72,9 @@ namespace SYTAREX.UI.Plastic {
                 g.DrawImage(_Image, rect.X + 2, rect.Y + PAD);
                 textRect.X += _Image.Width;
             }
-            using (var titleFont = new Font(Parent.Font, FontStyle.Bold)) {
-                g.DrawString(_Title, titleFont, new SolidBrush(Color.FromArgb(20, 20, 20)), textRect.X, textRect.Y);
+            using (var titleFont = new Font(Parent.Font, FontStyle.Bold))
+            using (var titleBrush = new SolidBrush(Color.FromArgb(20, 20, 20))) {
+                g.DrawString(_Title, titleFont, titleBrush, textRect.X, textRect.Y);
                 var sz = g.MeasureString(_Title, titleFont);
                 // The description starts just below the title's measured height.
                 textRect.Y += sz.Height;
@@ -85,6 +86,7 @@ namespace SYTAREX.UI.Plastic {
             using (var p = new Pen(Parent._colorBlockBorder, 1.0f)) {
                 g.DrawPath(p, myPath);
             }
+            myPath.Dispose();
         }
         #endregion
     }

@@ -39,11 +39,12 @@ namespace SYTAREX.UI.Plastic
         }
         /// <summary>
         /// Fixes the control to one cell. For example, a 24x110 strip gives 24x22; integer division
-        /// drops any leftover rows.
+        /// drops any leftover rows. With no image it is a cell of the default strip OnPaint draws.
         /// </summary>
         private void AutoSizeToolbutton()
         {
-            this.MaximumSize = new Size(this._bmpCustomDraw.Width, (this._bmpCustomDraw.Height / 5));
+            Bitmap bmp = this._bmpCustomDraw ?? global::SYTAREX.UI.Properties.Resources.CustomButton;
+            this.MaximumSize = new Size(bmp.Width, (bmp.Height / 5));
             this.MinimumSize = this.MaximumSize;
             this.Size = this.MaximumSize;
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
@@ -77,7 +78,7 @@ namespace SYTAREX.UI.Plastic
             ToolButton current = null;
             //cycle through the collection and space them - Sort the collection of tools by Left
 
-            SortedList<int, ToolButton> buttons = new SortedList<int, ToolButton>();
+            List<ToolButton> buttons = new List<ToolButton>();
 
             foreach (Control du in this.Controls)
             {
@@ -87,14 +88,15 @@ namespace SYTAREX.UI.Plastic
 
                     current = (ToolButton)du;
 
-                    //keyed by the left position so the buttons keep their current order
-                    buttons.Add(current.Left, current);
+                    //sorted by the left position below so the buttons keep their current order;
+                    //buttons at the same left keep their order in Controls
+                    buttons.Add(current);
 
                 }
             }
 
             //go through each tool button - align
-            foreach (ToolButton button in buttons.Values)
+            foreach (ToolButton button in buttons.OrderBy(b => b.Left))
             {
                 // Null check against the first tool button
                 if (previous == null)
@@ -142,8 +144,8 @@ namespace SYTAREX.UI.Plastic
                 else
                 {
                     Rectangle rct = new Rectangle(0, 0, this.Width, this.Height);
-                    Brush b = new LinearGradientBrush(rct, _colorFrom, _colorTo, LinearGradientMode.Vertical);
-                    e.Graphics.FillRectangle(b, rct);
+                    using (Brush b = new LinearGradientBrush(rct, _colorFrom, _colorTo, LinearGradientMode.Vertical))
+                        e.Graphics.FillRectangle(b, rct);
 
                     // The separator is drawn only in gradient mode, and only when the control is
                     // docked to the top.

@@ -94,6 +94,7 @@ namespace SYTAREX.UI.Plastic
                 );
 
                 g.DrawPath(p, path); 
+                path.Dispose();
 
                 int intImagePos = 0;
 

@@ -130,7 +130,7 @@ namespace SYTAREX.UI.Plastic
 			if (imageState >= ImageStateEnum.Hilight) {
 				// Draw the frame, center fill
 				g.DrawImage(bg, new Rectangle(3, 0, Width - 6, Height),
-				            new Rectangle(2, 66 * (int)imageState, 1, 66),
+				            new Rectangle(3, 66 * (int)imageState, 1, 66),
 				            GraphicsUnit.Pixel);
 
 				// Draw the sides
@@ -149,6 +149,7 @@ namespace SYTAREX.UI.Plastic
 				g.DrawImage(bg, new Rectangle(Width - 3, Height - 3, 3, 3),
 				            new Rectangle(4, 66 * (int)imageState + 66 - 3, 3, 3), GraphicsUnit.Pixel);
 			}
+			bg.Dispose();
 
 			// Draw the icon, if one is available
 			if (mButtonGlyph != null) {

@@ -46,6 +46,9 @@ namespace SYTAREX.UI.Plastic
 				bestFont = new Font(fonts[i], 10, FontStyle.Bold);
 				if (bestFont.Name == fonts[i])
 					break;
+				// A substitute is let go, but the last attempt is kept to be returned.
+				if (i < fonts.Length - 1)
+					bestFont.Dispose();
 			}
 			return bestFont;
 		}

@@ -312,8 +312,9 @@ namespace SYTAREX.UI.Plastic
 				{
 					this._DropDownMenu.Closed += new ToolStripDropDownClosedEventHandler(this.DropDownClosed);
 				}
-				else
+				else if (this._DropDownControl == null)
 				{
+					// The popup belongs to the drop-down control: it stays while that is set.
 					this._Popup = null;
 				}
 				this.Invalidate();
@@ -443,6 +444,13 @@ namespace SYTAREX.UI.Plastic
 				// 40 give 50 - 29.5, truncated to 20.
 				p = (int)((float)(this.Width / 2) - ((float)(width + 3) + sz.Width) / 2f);
 				x = p;
+				x_text += p;
+			}
+			else if (this._TextAlignment == ToolButton.TextAlignments.Right)
+			{
+				// Ends glyph, 3 px pad and caption 4 px short of the right edge, as Left starts 4 px in.
+				p = (int)((float)(this.Width - 8) - ((float)(width + 3) + sz.Width));
+				x += p;
 				x_text += p;
 			}
 			if (this._bmpButtonGlyph != null)

@@ -89,6 +89,10 @@ namespace SYTAREX.UI.Tests
                 b.CloseDropDown();
                 Application.DoEvents();
                 Assert.False(content.Parent.Visible);
+                b.DropDownMenu = null;   // no menu: the drop-down control keeps its popup
+                Ui.Click(b, 47, 5);
+                Assert.True(content.Parent.Visible);
+                b.CloseDropDown();
             }
         }
 
@@ -134,11 +138,13 @@ namespace SYTAREX.UI.Tests
             var b = new ToolButton { Left = 10, Top = 3, Width = 40, ButtonStyle = ToolButton.ToolButtonStyle.RowFull };
             var c = new ToolButton { Left = 200, Top = 3, Width = 30 };
             var right = new ToolButton { Left = 250, Top = 3, Anchor = AnchorStyles.Right | AnchorStyles.Top };
-            dock.Controls.AddRange(new Control[] { a, b, c, right });
+            var twin = new ToolButton { Left = 100, Top = 3, Width = 30, ButtonStyle = ToolButton.ToolButtonStyle.RowMiddle };   // same Left as a: after a, as in Controls
+            dock.Controls.AddRange(new Control[] { a, b, c, right, twin });
             dock.LayoutTools();
             Assert.Equal(3, b.Left);
             Assert.Equal(3 + 40 + 6, a.Left);
-            Assert.Equal(a.Right, c.Left);
+            Assert.Equal(a.Right, twin.Left);
+            Assert.Equal(twin.Right, c.Left);
             Assert.Equal(250, right.Left);
         }
 
@@ -178,6 +184,8 @@ namespace SYTAREX.UI.Tests
             Assert.Equal(cell(4), Ui.Render(b).GetPixel(2, 2));
             b.ButtonImage = new Bitmap(30, 100);
             Assert.Equal(new Size(30, 20), b.Size);
+            b.ButtonImage = null;   // sized as the default strip it falls back to
+            Assert.Equal(new Size(strip.Width, strip.Height / 5), b.Size);
         }
 
         [Fact]

@@ -185,7 +185,8 @@ namespace SYTAREX.UI.Plastic.Gallery
             else
             {
                 // Uses the BackColor argument, not the item's own BackColor property.
-                e.Graphics.FillRectangle(new Drawing.SolidBrush(BackColor), Client);
+                using (Drawing.Brush brBack = new Drawing.SolidBrush(BackColor))
+                    e.Graphics.FillRectangle(brBack, Client);
             }
 
             int iImagePad = 0;
@@ -208,7 +209,8 @@ namespace SYTAREX.UI.Plastic.Gallery
                     // The description is drawn only when the caption is not empty.
                     if (_strCaption.Length > 0)
                     {
-                        e.Graphics.DrawString(_strCaption, fontBold, brTextColor, Client.X + iImagePad, Client.Y + 2);
+                        // Wrapped at the width it was measured at.
+                        e.Graphics.DrawString(_strCaption, fontBold, brTextColor, new Drawing.RectangleF(Client.X + iImagePad, Client.Y + 2, _width, F.Height));
 
                         if (_strDesciption.Length > 0)
                         {
@@ -227,7 +229,8 @@ namespace SYTAREX.UI.Plastic.Gallery
             // Color.Empty means no separator. The line runs along the bottom row inside Client.
             if (SeperatorColor != Drawing.Color.Empty)
             {
-                e.Graphics.DrawLine(new Drawing.Pen(SeperatorColor), Client.X, Client.Bottom - 1, Client.Right, Client.Bottom - 1);
+                using (Drawing.Pen penSeperator = new Drawing.Pen(SeperatorColor))
+                    e.Graphics.DrawLine(penSeperator, Client.X, Client.Bottom - 1, Client.Right, Client.Bottom - 1);
             }
         }
     }
