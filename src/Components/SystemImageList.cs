@@ -48,6 +48,9 @@ namespace SYTAREX.UI.Components
         /// CharSet.Auto here and on SHGetFileInfo must agree so the strings marshal at the width
         /// the call expects.
         /// </summary>
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         private struct SHFILEINFO
         {
@@ -143,7 +146,8 @@ namespace SYTAREX.UI.Components
         /// <summary>
         /// With useFileType, SHGFI_USEFILEATTRIBUTES makes the shell answer from the name and the
         /// given attributes alone, so the path need not exist; an existing directory gets the
-        /// folder icon. Returns null when the call reports failure or throws.
+        /// folder icon. Returns a copy of the shell's icon, whose handle is destroyed, or null when
+        /// the call reports failure or throws.
         /// </summary>
         public static Icon GetFileIcon(string path, bool isSmallImage, bool useFileType)
         {
@@ -172,7 +176,10 @@ namespace SYTAREX.UI.Components
                 SHFILEINFO fileInfo = new SHFILEINFO();
                 if (SHGetFileInfo(path, attributes, out fileInfo, Marshal.SizeOf(fileInfo), infoFlags).ToInt32() == 0) return null;
 
-                return Icon.FromHandle(fileInfo.hIcon);
+                // Icon.FromHandle does not own the shell's icon: the copy does not need it.
+                Icon icon = (Icon)Icon.FromHandle(fileInfo.hIcon).Clone();
+                DestroyIcon(fileInfo.hIcon);
+                return icon;
             }
             catch
             {
