@@ -79,6 +79,7 @@ namespace SYTAREX.UI.Style {
                 else
                     grfx.FillEllipse(Brushes.DarkBlue, pntRegion.X + 2, pntRegion.Y + 2, 7, 7);
             }
+            bmpBackground.Dispose();
         }
         
         private StyleAlignments MouseStyleAlignment(System.Windows.Forms.MouseEventArgs e) {

@@ -28,7 +28,8 @@ namespace SYTAREX.UI.Style
         public LineCapModes PreviewStyle
         {
             get { return _PreviewStyle; }
-            set { _PreviewStyle = value; Invalidate(); }
+            // The menu's previews are drawn for the preview style: they are built anew on the next opening.
+            set { _PreviewStyle = value; menuPopup.Items.Clear(); Invalidate(); }
         }
         private bool mblnMouseOver;
 
@@ -140,10 +141,12 @@ namespace SYTAREX.UI.Style
                 }
                 else
                     ControlPaint.DrawImageDisabled(grfx, Icon, 2, 2, Color.Gray);
+                bmpBackground.Dispose();
             }
             catch
             {
             }
+            Icon.Dispose();
 
         }
 
@@ -175,6 +178,7 @@ namespace SYTAREX.UI.Style
             
             grpx.DrawLine(pen, 7, 8, this.menuPopup.ImageScalingSize.Width - 14, 8);
             pen.Dispose();
+            grpx.Dispose();
 
             // The item text is the enum name; Tag carries the value LineStyle_Click reads back.
             ToolStripItem x = menuPopup.Items.Add(LineCapStyle.ToString(), img, LineStyle_Click);

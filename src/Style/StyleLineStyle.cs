@@ -90,11 +90,12 @@ namespace SYTAREX.UI.Style
                     new Rectangle(5, intRow * BUTTON_HEIGHT, BUTTON_RIGHT, BUTTON_HEIGHT), GraphicsUnit.Pixel);
 
                 //draw the icon representing the style
+                Bitmap icon = Resources.SMStyleDashes;
 
                 if (this.Enabled)
                 {
                     //draw the little icon that shows the dash style
-                    g.DrawImage(Resources.SMStyleDashes, 2, 2);
+                    g.DrawImage(icon, 2, 2);
 
                     // The sample line sits at y 7, the middle of the 15 pixel button, and runs
                     // from just right of the icon to 12 pixels short of the edge.
@@ -106,7 +107,9 @@ namespace SYTAREX.UI.Style
                     p.Dispose();
                 }
                 else
-                    ControlPaint.DrawImageDisabled(g, Resources.SMStyleDashes, 2, 2, Color.Gray);
+                    ControlPaint.DrawImageDisabled(g, icon, 2, 2, Color.Gray);
+                icon.Dispose();
+                bmp.Dispose();
 
             }
             catch { }
@@ -135,6 +138,7 @@ namespace SYTAREX.UI.Style
             p.DashStyle = LineStyle;			//set which dash style to use
             g.DrawLine(p, 1, 8, 100, 8);
             p.Dispose();
+            g.Dispose();
 
             ToolStripItem item = this.menuPopup.Items.Add(LineStyle.ToString(), image, LineStyle_Click);
             // The style is stored as an int, and LineStyle_Click unboxes it straight back to

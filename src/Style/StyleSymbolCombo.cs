@@ -68,6 +68,7 @@ namespace SYTAREX.UI.Style {
                 graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(Width - 4, 0, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row, 4, 4), GraphicsUnit.Pixel);
                 graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(0, Height - 4, 4, 4), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
                 graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(Width - 4, Height - 4, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
+                bitmaptsCombo.Dispose();
                 // The arrow is drawn 2 pixels in from the bottom-right corner, over the skin.
                 using (var ArrowBmp = SYTAREX.UI.Properties.Resources.PickerArrow) {
                     graphics.DrawImage(ArrowBmp, Width - ArrowBmp.Width - 2, Height - ArrowBmp.Height - 2);
@@ -114,12 +115,19 @@ namespace SYTAREX.UI.Style {
 
         public string SelectedFont {
             get { return ctlSymbolPicker.SelectedFont; }
-            set { ctlSymbolPicker.SelectedFont = value; }
+            set {
+                ctlSymbolPicker.SelectedFont = value;
+                Invalidate();
+            }
         }
 
         protected override void Dispose(bool disposing) {
             if (disposing && components != null) {
                 components.Dispose();
+            }
+            // The popup's host disposes the picker with it.
+            if (disposing) {
+                mobjPopup.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -210,11 +210,12 @@ namespace SYTAREX.UI.Style
                 Color topColor = Color.FromArgb(255, PreviewColor);
                 Color bottomColor = Color.FromArgb(0, PreviewColor);
                 // The texture is laid down first so it shows through the fading end.
-                using (TextureBrush tb = new TextureBrush(Resources.TransPat))
+                using (Bitmap pattern = Resources.TransPat)
+                using (TextureBrush tb = new TextureBrush(pattern))
                 {
                     grp.FillRectangle(tb, r);
-                    Brush br = new System.Drawing.Drawing2D.LinearGradientBrush(r, topColor, bottomColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal);
-                    grp.FillRectangle(br, r);
+                    using (Brush br = new System.Drawing.Drawing2D.LinearGradientBrush(r, topColor, bottomColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
+                        grp.FillRectangle(br, r);
                 }
                 this.Alpha.Invalidate();
                 grp.Dispose();
