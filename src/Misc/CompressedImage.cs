@@ -228,7 +228,7 @@ namespace SYTAREX.UI.Misc
         /// <summary>
         /// Re-encodes as PNG only when the stored bytes exceed 40% of the raw estimate. With a raw
         /// size of 1,440,000 the limit is 576,000. A 700,000-byte stream is re-encoded, and a
-        /// 500,000-byte PNG replaces it because 700,000 &gt; 200,000.
+        /// 500,000-byte PNG replaces it because it is smaller; a larger PNG does not.
         /// </summary>
         private void CheckImageCompression()
         {
@@ -237,7 +237,7 @@ namespace SYTAREX.UI.Misc
                 Image srcImg = Image;
                 MemoryStream ms = new MemoryStream();
                 srcImg.Save(ms, ImageFormat.Png);
-                if (_stream.Length > ms.Length * 0.4f)
+                if (_stream.Length > ms.Length)
                     _stream = ms;
             }
         }
@@ -273,7 +273,7 @@ namespace SYTAREX.UI.Misc
         {
             _decompressed.RotateFlip(y);
             _stream = new System.IO.MemoryStream();
-            _decompressed.Save(_stream, System.Drawing.Imaging.ImageFormat.Jpeg);
+            _decompressed.Save(_stream, System.Drawing.Imaging.ImageFormat.Png);
         }
     }
 }

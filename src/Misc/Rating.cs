@@ -93,6 +93,7 @@ namespace SYTAREX.UI.Misc
 
 			string chrPrint;
 			StringFormat sFormat = new StringFormat();
+			SolidBrush brush = new SolidBrush(ForeColor);
 
 			try
 			{
@@ -106,12 +107,13 @@ namespace SYTAREX.UI.Misc
 
 					// Each glyph is centred in its cell at (i - 1) * w + w / 2. For example, w =
 					// 20 gives centres at 10, 30, 50, 70 and 90.
-					g.DrawString(chrPrint, Font, new SolidBrush(ForeColor), ((i - 1) * _sizeMax.Width) + (_sizeMax.Width / (float)2), (float)0, sFormat);
+					g.DrawString(chrPrint, Font, brush, ((i - 1) * _sizeMax.Width) + (_sizeMax.Width / (float)2), (float)0, sFormat);
 				}
 			}
 			finally
 			{
 				if (sFormat != null) ((IDisposable)(sFormat)).Dispose();
+				brush.Dispose();
 			}
 		}
 

@@ -30,8 +30,9 @@ namespace SYTAREX.UI.Misc
         public override string Text
         {
             get { return _Text; }
-            // Setting the text resizes the height; the width stays as it is.
-            set { _Text = value; AutoSize(); }
+            // Setting the text resizes the height; the width stays as it is. The repaint covers a
+            // text of the same height.
+            set { _Text = value; AutoSize(); Invalidate(); }
         }
 
         private void AutoSize()
@@ -65,7 +66,8 @@ namespace SYTAREX.UI.Misc
 
             Graphics g = e.Graphics;
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            g.DrawString(_Text, this.Font, new SolidBrush(this.ForeColor), this.ClientRectangle);
+            using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                g.DrawString(_Text, this.Font, brush, this.ClientRectangle);
         }
 
 

@@ -204,8 +204,12 @@ namespace SYTAREX.UI.Tests
 
             copy.RotateFlip(RotateFlipType.Rotate90FlipNone);
             Assert.Equal(new Rectangle(0, 0, 6, 8), copy.ImageRectangle);
-            Assert.Equal(0xFF, copy.Blob[0]);   // JPEG
+            Assert.Equal(0x89, copy.Blob[0]);   // PNG, as the image is stored elsewhere
             Assert.Equal(new Rectangle(0, 0, 8, 6), ci.ImageRectangle);
+            var clear = new CompressedImage { Image = new Bitmap(4, 2) };   // transparent
+            Assert.Equal(new Rectangle(0, 0, 4, 2), clear.ImageRectangle);
+            clear.RotateFlip(RotateFlipType.Rotate90FlipNone);
+            Assert.Equal(0, ((Bitmap)new CompressedImage { Blob = clear.Blob }.Image).GetPixel(1, 3).A);
 
             ci.Image = null;
             Assert.Null(ci.Image);
@@ -222,6 +226,25 @@ namespace SYTAREX.UI.Tests
             Assert.Equal(jpeg, new CompressedImage { Blob = jpeg }.Blob);
             byte[] stored = new CompressedImage { Blob = Encode(bmp, ImageFormat.Bmp) }.Blob;
             Assert.Equal(0x89, stored[0]);
+        }
+
+        [Fact]
+        public void WrapLabel_WrapsTextAtItsWidthAndRepaintsNewText()
+        {
+            var label = new WrapLabel { Width = 60 };
+            using (Ui.Host(label))
+            {
+                label.Text = "One";
+                int line = label.Height, repaints = 0;
+                label.Text = "One two three four five six";
+                Assert.True(label.Height > line);
+                label.Text = "Two";
+                Assert.Equal(line, label.Height);
+                label.Invalidated += (s, e) => repaints++;
+                label.Text = "Six";   // same height: no resize, but the new text is painted
+                Assert.Equal(line, label.Height);
+                Assert.True(repaints > 0);
+            }
         }
 
         [Theory]
