@@ -213,6 +213,7 @@ namespace SYTAREX.UI.Graphite
         public void RemoveCriteria(FilterBuilderItem filterBuilderItem)
         {
             this.Controls.Remove(filterBuilderItem);
+            filterBuilderItem.Dispose();
             UpdateListState();
         }
         
@@ -233,10 +234,14 @@ namespace SYTAREX.UI.Graphite
         FilterBuilderItem _itemAddNew;
         public void ClearCriteria(bool Disposing = false)
         {
-            // Clears each row's back-reference before the rows are removed.
+            // Clears each row's back-reference before the rows are removed and disposed.
             foreach (FilterBuilderItem item in this.Controls)
                 item._filterBuilder = null;
+            FilterBuilderItem[] items = new FilterBuilderItem[this.Controls.Count];
+            this.Controls.CopyTo(items, 0);
             this.Controls.Clear();
+            foreach (FilterBuilderItem item in items)
+                item.Dispose();
             // With Disposing set, no "add new" row is recreated, and _itemAddNew still refers to
             // the removed one.
             if (!Disposing)

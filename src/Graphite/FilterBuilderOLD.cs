@@ -281,8 +281,8 @@ namespace SYTAREX.UI.Graphite
         {
             Graphics grfx = e.Graphics;
 
-            LinearGradientBrush br = new LinearGradientBrush(new Point(0, 0), new Point(0, panelHeader.Height), Color.FromArgb(249, 249, 249), Color.FromArgb(200, 200, 200));
-            e.Graphics.FillRectangle(br, panelHeader.ClientRectangle);
+            using (LinearGradientBrush br = new LinearGradientBrush(new Point(0, 0), new Point(0, panelHeader.Height), Color.FromArgb(249, 249, 249), Color.FromArgb(200, 200, 200)))
+                e.Graphics.FillRectangle(br, panelHeader.ClientRectangle);
             e.Graphics.DrawLine(Pens.DarkGray, 0, 0, this.Width, 0);
             using (Font fnt = new Font("Arial", 8.25f, FontStyle.Bold))
             {

@@ -95,19 +95,24 @@ namespace SYTAREX.UI.Graphite
                     G.DrawImage(bmpBG, new Rectangle(0, 0, 6, 20), new Rectangle(0, 0, 6, 20), GraphicsUnit.Pixel);
                     G.DrawImage(bmpBG, new Rectangle(6, 0, this.Width - 12, 20), new Rectangle(6, 0, 1, 20), GraphicsUnit.Pixel);
                     G.DrawImage(bmpBG, new Rectangle(this.Width - 6, 0, 6, 20), new Rectangle(7, 0, 6, 20), GraphicsUnit.Pixel);
+                    bmpBG.Dispose();
 
                     Brush brsClient = new SolidBrush(mclrBackground);
 
                     // Fills below the 20px bar. Height - 21 puts the bottom border on the last
                     // visible pixel row.
                     G.FillRectangle(brsClient, 0, 20, this.Width, this.Height);
-                    G.DrawRectangle(new Pen(Color.FromArgb(148, 148, 148)), 0, 20, this.Width - 1, this.Height - 21);
+                    brsClient.Dispose();
+                    using (Pen pen = new Pen(Color.FromArgb(148, 148, 148)))
+                        G.DrawRectangle(pen, 0, 20, this.Width - 1, this.Height - 21);
 
-                    G.DrawString(mstrCaption, this.Font, new SolidBrush(this.ForeColor), 5, 4, StringFormat.GenericTypographic);
+                    using (Brush brsText = new SolidBrush(this.ForeColor))
+                        G.DrawString(mstrCaption, this.Font, brsText, 5, 4, StringFormat.GenericTypographic);
                 }
                 else if (_Style == GroupBoxStyles.UnderlineCaption)
                 {
-                    G.DrawString(mstrCaption, this.Font, new SolidBrush(this.ForeColor), 0, 0, StringFormat.GenericTypographic);
+                    using (Brush brsText = new SolidBrush(this.ForeColor))
+                        G.DrawString(mstrCaption, this.Font, brsText, 0, 0, StringFormat.GenericTypographic);
 
                     SizeF sz = G.MeasureString(mstrCaption, this.Font);
 
@@ -118,9 +123,11 @@ namespace SYTAREX.UI.Graphite
                 }
                 else if (_Style == GroupBoxStyles.Office2007)
                 {
-                    G.FillRectangle(new SolidBrush(Color.FromArgb(235, 235, 235)), 0, 0, this.Width, 18);
+                    using (Brush brsBar = new SolidBrush(Color.FromArgb(235, 235, 235)))
+                        G.FillRectangle(brsBar, 0, 0, this.Width, 18);
                     G.DrawLine(Pens.DarkGray, 0, 18, this.Width, 18);
-                    G.DrawString(mstrCaption, this.Font, new SolidBrush(Color.FromArgb(76, 83, 92)), 5, 2, StringFormat.GenericTypographic);
+                    using (Brush brsText = new SolidBrush(Color.FromArgb(76, 83, 92)))
+                        G.DrawString(mstrCaption, this.Font, brsText, 5, 2, StringFormat.GenericTypographic);
                 }
                 else if (_Style == GroupBoxStyles.Plastic || _Style == GroupBoxStyles.Toolbar)
                 {
@@ -131,7 +138,8 @@ namespace SYTAREX.UI.Graphite
                     int DrWidth = this.Width - 3 - 3;
                     int DrHeight = this.Height - 3 - 3;
 
-                    G.FillRectangle(new SolidBrush(mclrBackground), new Rectangle(2, 2, this.Width - 3, this.Height - 3));
+                    using (Brush brsClient = new SolidBrush(mclrBackground))
+                        G.FillRectangle(brsClient, new Rectangle(2, 2, this.Width - 3, this.Height - 3));
 
                     G.DrawImage(bmpBG, new Rectangle(0, 3, 3, this.Height - 6), new Rectangle(0, 3, 3, 3), GraphicsUnit.Pixel);
                     G.DrawImage(bmpBG, new Rectangle(this.Width - 3, 3, 3, DrHeight), new Rectangle(6, 5, 3, 2), GraphicsUnit.Pixel);
@@ -142,6 +150,7 @@ namespace SYTAREX.UI.Graphite
                     G.DrawImage(bmpBG, new Rectangle(this.Width - 3, 0, 3, 3), new Rectangle(6, 0, 3, 3), GraphicsUnit.Pixel);
                     G.DrawImage(bmpBG, new Rectangle(0, this.Height - 3, 3, 3), new Rectangle(0, 9, 3, 3), GraphicsUnit.Pixel);
                     G.DrawImage(bmpBG, new Rectangle(this.Width - 3, this.Height - 3, 3, 3), new Rectangle(6, 9, 3, 3), GraphicsUnit.Pixel);
+                    bmpBG.Dispose();
 
                     // An empty caption draws only the frame, with no bar or glyph.
                     if (mstrCaption.Length > 0)
@@ -157,6 +166,7 @@ namespace SYTAREX.UI.Graphite
                             G.DrawImage(bmpCap, new Rectangle(1, 1, 1, 20), new Rectangle(0, 0, 1, 20), GraphicsUnit.Pixel);
                             G.DrawImage(bmpCap, new Rectangle(2, 1, this.Width - 3, 20), new Rectangle(1, 0, 1, 20), GraphicsUnit.Pixel);
                             G.DrawImage(bmpCap, new Rectangle(this.Width - 2, 1, 1, 20), new Rectangle(3, 0, 1, 20), GraphicsUnit.Pixel);
+                            bmpCap.Dispose();
 
                             if (_bmpGlyph != null)
                             {
@@ -168,7 +178,8 @@ namespace SYTAREX.UI.Graphite
                                 x += _bmpGlyph.Width + 4;
                             }
 
-                            G.DrawString(mstrCaption, this.Font, new SolidBrush(this.ForeColor), x, 3, StringFormat.GenericTypographic);
+                            using (Brush brsText = new SolidBrush(this.ForeColor))
+                                G.DrawString(mstrCaption, this.Font, brsText, x, 3, StringFormat.GenericTypographic);
                         }
                         else
                         {
@@ -180,6 +191,7 @@ namespace SYTAREX.UI.Graphite
                                                                                         Color.Gainsboro, 
                                                                                         System.Drawing.Drawing2D.LinearGradientMode.Vertical);
                             e.Graphics.FillRectangle(b, r);
+                            b.Dispose();
 
                             if (_bmpGlyph != null)
                             {
@@ -189,9 +201,10 @@ namespace SYTAREX.UI.Graphite
                             }
 
                             using (StringFormat s = new StringFormat())
+                            using (Brush brsText = new SolidBrush(this.ForeColor))
                             {
                                 s.LineAlignment = StringAlignment.Center;
-                                e.Graphics.DrawString(mstrCaption, this.Font, new SolidBrush(this.ForeColor), r, s);
+                                e.Graphics.DrawString(mstrCaption, this.Font, brsText, r, s);
                             }
                         }
                     }
@@ -215,7 +228,8 @@ namespace SYTAREX.UI.Graphite
                     }
 
                     G.DrawRectangle(Pens.DimGray, r);
-                    G.DrawString(mstrCaption, this.Font, new SolidBrush(Color.FromArgb(76, 83, 92)), 5, 3, StringFormat.GenericTypographic);
+                    using (Brush brsText = new SolidBrush(Color.FromArgb(76, 83, 92)))
+                        G.DrawString(mstrCaption, this.Font, brsText, 5, 3, StringFormat.GenericTypographic);
                 }
             }
             catch

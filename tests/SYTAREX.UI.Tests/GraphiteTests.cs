@@ -157,8 +157,11 @@ namespace SYTAREX.UI.Tests
             Assert.DoesNotContain(a, fb.Controls.Cast<Control>());
             Assert.Equal(1, changes);
             Assert.True(addNew.Visible);
+            FilterBuilderItem n = (FilterBuilderItem)fb.Controls[0];
             fb.ClearCriteria();
             Assert.Single(fb.Controls);
+            Assert.True(n.IsDisposed);
+            Assert.True(addNew.IsDisposed);
         }
 
         [Fact]
