@@ -29,6 +29,11 @@ namespace SYTAREX.UI.Popups
 			{
 				components.Dispose();
 			}
+			// The popup's host disposes the content, and its web browser, with it.
+			if (disposing && _tipPopup != null)
+			{
+				_tipPopup.Dispose();
+			}
 			
 			base.Dispose(disposing);
 		}

@@ -40,6 +40,13 @@ namespace SYTAREX.UI.Popups
 			{
 				components.Dispose();
 			}
+			if (disposing)
+			{
+				if (_dropDown != null)
+					_dropDown.Dispose();
+				if (_host != null)
+					_host.Dispose();
+			}
 			base.Dispose( disposing );
 		}
 
@@ -110,6 +117,9 @@ namespace SYTAREX.UI.Popups
 			// Valid only while a popup is open, since _dropDown is dereferenced.
 			OnBeforePopoverClose();
 			_dropDown.Close();
+			// The host is taken out first, so that disposing the drop-down leaves it for the next one.
+			_dropDown.Items.Remove(_host);
+			_dropDown.Dispose();
 			_dropDown = null;
 			OnAfterPopoverClose();
 		}

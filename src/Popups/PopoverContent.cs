@@ -33,5 +33,15 @@ namespace SYTAREX.UI.Popups
 				_Parent = null;
 			}
 		}
+
+		/// <summary>
+		/// A child takes the pointer from the content, so leaving the popup over a child raises
+		/// only the child's MouseLeave: it makes the same check while the popup is open.
+		/// </summary>
+		protected override void OnControlAdded(ControlEventArgs e)
+		{
+			base.OnControlAdded(e);
+			e.Control.MouseLeave += delegate(object sender, EventArgs args) { if (_Parent != null) OnMouseLeave(args); };
+		}
 	}
 }

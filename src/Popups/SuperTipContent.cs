@@ -69,15 +69,16 @@ namespace SYTAREX.UI.Popups
         {
             // Width and Height are reduced by one because DrawRectangle covers Width + 1 by Height
             // + 1 pixels, so the outline stays inside the fill area.
-            Rectangle RectFill = e.ClipRectangle;
+            Rectangle RectFill = this.ClientRectangle;
             RectFill.Width--;
             RectFill.Height--;
 
             // The gradient runs from the top of the control to its full height rather than across
             // the clip rectangle, so a pixel gets the same shade whichever part is repainted.
-            LinearGradientBrush br = new LinearGradientBrush(new Point(0, 0), new Point(0, this.Height), Color.White, Color.FromArgb(228, 228, 240));
-            e.Graphics.FillRectangle(br, RectFill);
-            e.Graphics.DrawRectangle(new Pen(Color.FromArgb(118, 118, 118)), RectFill);
+            using (LinearGradientBrush br = new LinearGradientBrush(new Point(0, 0), new Point(0, this.Height), Color.White, Color.FromArgb(228, 228, 240)))
+                e.Graphics.FillRectangle(br, RectFill);
+            using (Pen pen = new Pen(Color.FromArgb(118, 118, 118)))
+                e.Graphics.DrawRectangle(pen, RectFill);
             using (SolidBrush brInk = new SolidBrush(Color.FromArgb(50, 50, 50)))
             {
                 using (Font ftTitle = new System.Drawing.Font("Tahoma", 8, FontStyle.Bold))

@@ -56,7 +56,6 @@ namespace SYTAREX.UI.Popups
             : this()
         {
             container.Add(this);
-            Initialize();
         }
 
         /// <summary>
@@ -82,6 +81,8 @@ namespace SYTAREX.UI.Popups
             if (_tipPopup != null)
             {
                 _tipPopup.Hide();
+                // The popup's host disposes the content with it.
+                _tipPopup.Dispose();
                 _tipPopup = null;
             }
 
@@ -120,7 +121,7 @@ namespace SYTAREX.UI.Popups
             ToolTipInfo info = GetToolTipInfo(control);
             // The text must not be null, because Replace is called on it. Line breaks are stored
             // as "\n".
-            info.TipText = text.Replace("\r\n", "\n");
+            info.TipText = info.SourceText = text.Replace("\r\n", "\n");
         }
 
         public virtual Bitmap GetToolTipImage(Component control)
@@ -336,9 +337,8 @@ namespace SYTAREX.UI.Popups
         {
             foreach (ToolTipInfo tip in _components.Values)
             {
-                // The stored text is overwritten with the localized result, so a second Localize
-                // call looks up the already localized text.
-                tip.TipText = Service.GetLocalizedString(tip.TipText);
+                // The text as set is kept, so each Localize call looks up the text as set.
+                tip.TipText = Service.GetLocalizedString(tip.SourceText);
             }
         }
         #endregion

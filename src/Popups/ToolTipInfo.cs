@@ -11,10 +11,15 @@ namespace SYTAREX.UI.Popups
     {
         public ToolTipInfo(string TipText)
         {
-            this.TipText = TipText;
+            this.TipText = this.SourceText = TipText;
         }
 
         public string TipText { get; set; }
+
+        /// <summary>
+        /// The text as set, before Localize replaced TipText with its translation.
+        /// </summary>
+        public string SourceText { get; set; }
 
         public Bitmap Image { get; set; }
 

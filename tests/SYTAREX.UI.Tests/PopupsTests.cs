@@ -55,6 +55,14 @@ namespace SYTAREX.UI.Tests
                 Ui.Leave(content);
                 Assert.False(dd.Visible);
                 Assert.Equal(new[] { "BeforeOpen", "AfterOpen", "BeforeClose", "AfterClose" }, log);
+                // Leaving the popup over a child closes it too.
+                var child = new Panel { Size = new Size(40, 40) };
+                content.Controls.Add(child);
+                Ui.Enter(pop);
+                dd = (ToolStripDropDown)Ui.Field(pop, "_dropDown");
+                Assert.True(dd.Visible);
+                Ui.Leave(child);
+                Assert.False(dd.Visible);
             }
         }
 
