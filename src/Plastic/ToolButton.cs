@@ -281,6 +281,12 @@ namespace SYTAREX.UI.Plastic
 			}
 			set
 			{
+				if (this._Popup != null)
+				{
+					// The control is taken out first: it is the caller's, and may be set again.
+					this._Popup.Items.Clear();
+					this._Popup.Dispose();
+				}
 				this._DropDownControl = value;
 				this.ShowArrow = (this._DropDownControl != null);
 				this._blnPopupVisible = false;
