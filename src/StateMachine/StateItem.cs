@@ -56,8 +56,8 @@ namespace SYTAREX.UI.StateMachine
         /// </summary>
         public void XMLLoad(XmlElement node)
         {
-            Name = node.GetAttribute("Name"); ;
-            Description = node.GetAttribute("Description"); ;
+            Name = node.GetAttribute("Name");
+            Description = node.GetAttribute("Description");
             RecordLock = SYTAREX.Services.sytarexXML.GetAttributeBool(node, "RecordLock", false);
         }
 
@@ -66,8 +66,6 @@ namespace SYTAREX.UI.StateMachine
             node.SetAttribute("Name", Name);
             node.SetAttribute("Description", Description);
             SYTAREX.Services.sytarexXML.AddAttribute(node, "RecordLock", RecordLock);
-            node.SetAttribute("Description", Description);
- 
         }
 
         /// <summary>
@@ -76,15 +74,15 @@ namespace SYTAREX.UI.StateMachine
         /// </summary>
         public XmlElement XmlAppend(XmlElement GroupNode)
         {
-            XmlElement attriNode = GroupNode.OwnerDocument.CreateElement("State");
-            XMLSave(attriNode);
-            GroupNode.AppendChild(attriNode);
+            XmlElement stateNode = GroupNode.OwnerDocument.CreateElement("State");
+            XMLSave(stateNode);
+            GroupNode.AppendChild(stateNode);
 
             foreach (StateTransition t in Transitions.Values)
             {
-                t.XmlAppend(attriNode);
+                t.XmlAppend(stateNode);
             }
-            return attriNode;
+            return stateNode;
         }
     }
 }
