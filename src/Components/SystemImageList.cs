@@ -43,14 +43,14 @@ namespace SYTAREX.UI.Components
         [DllImport("shell32.dll", EntryPoint = "SHGetFileInfo", CharSet = CharSet.Auto)]
         private static extern IntPtr SHGetFileInfo(string pszPath, int dwFileAttributes, out SHFILEINFO psfi, int cbFileInfo, int uFlags);
 
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         /// <summary>
         /// Must match the native SHFILEINFO layout: 260 is MAX_PATH and 80 the type-name length.
         /// CharSet.Auto here and on SHGetFileInfo must agree so the strings marshal at the width
         /// the call expects.
         /// </summary>
-        [DllImport("user32.dll")]
-        private static extern bool DestroyIcon(IntPtr hIcon);
-
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         private struct SHFILEINFO
         {
@@ -129,8 +129,8 @@ namespace SYTAREX.UI.Components
 
             if (imlSmall.Images.ContainsKey(fInfo.Extension)) return;
 
-            imlSmall.Images.Add(fInfo.Extension, SystemImageList.GetSmallIcon(FileName));
-            imlLarge.Images.Add(fInfo.Extension, SystemImageList.GetLargeIcon(FileName));
+            imlSmall.Images.Add(fInfo.Extension, GetSmallIcon(FileName));
+            imlLarge.Images.Add(fInfo.Extension, GetLargeIcon(FileName));
         }
 
         public static Icon GetSmallIcon(string fileName)
