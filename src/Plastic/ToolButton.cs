@@ -73,7 +73,7 @@ namespace SYTAREX.UI.Plastic
 
 		private bool _blnShowDisabledBackground = true;
 
-		private ToolButton.ToolButtonBackground _BackgroundStyle;
+		private ToolButtonBackground _BackgroundStyle;
 
 		private bool _blnChecked;
 
@@ -89,13 +89,13 @@ namespace SYTAREX.UI.Plastic
 
 		private Bitmap _bmpCustomDraw;
 
-		private ToolButton.ToolButtonStyle _ButtonStyle = ToolButton.ToolButtonStyle.RowFull;
+		private ToolButtonStyle _ButtonStyle = ToolButtonStyle.RowFull;
 
-		private ToolButton.ToolButtonType _ButtonType;
+		private ToolButtonType _ButtonType;
 
 		private DialogResult _dialogResult;
 
-		private ToolButton.ToolButtonDropStyle _DropArrowBehaviour;
+		private ToolButtonDropStyle _DropArrowBehaviour;
 
 		private Control _DropDownControl;
 
@@ -103,7 +103,7 @@ namespace SYTAREX.UI.Plastic
 
 		private string _strCaption = "";
 
-		private ToolButton.TextAlignments _TextAlignment;
+		private TextAlignments _TextAlignment;
 
 		private int _LastX;
 
@@ -191,7 +191,7 @@ namespace SYTAREX.UI.Plastic
 
 		[Category("Appearance"),
 		Description("Specifies the appearance of the button style.")]
-		public ToolButton.ToolButtonStyle ButtonStyle
+		public ToolButtonStyle ButtonStyle
 		{
 			get
 			{
@@ -206,7 +206,7 @@ namespace SYTAREX.UI.Plastic
 
 		[Category("Appearance"),
 		Description("Specifies is the button should appear checked.")]
-		public ToolButton.ToolButtonType ButtonType
+		public ToolButtonType ButtonType
 		{
 			get
 			{
@@ -260,7 +260,7 @@ namespace SYTAREX.UI.Plastic
 			}
 		}
 
-		public ToolButton.ToolButtonBackground BackgroundStyle
+		public ToolButtonBackground BackgroundStyle
 		{
 			get
 			{
@@ -327,7 +327,7 @@ namespace SYTAREX.UI.Plastic
 			}
 		}
 
-		public ToolButton.ToolButtonDropStyle DropArrowBehaviour
+		public ToolButtonDropStyle DropArrowBehaviour
 		{
 			get
 			{
@@ -346,7 +346,7 @@ namespace SYTAREX.UI.Plastic
 		public void Position(ToolButton RelativeTo)
 		{
 			int gap = 0;
-			if (RelativeTo._ButtonStyle == ToolButton.ToolButtonStyle.RowFull || RelativeTo._ButtonStyle == ToolButton.ToolButtonStyle.RowEnd)
+			if (RelativeTo._ButtonStyle == ToolButtonStyle.RowFull || RelativeTo._ButtonStyle == ToolButtonStyle.RowEnd)
 			{
 				gap = 6;
 			}
@@ -407,30 +407,30 @@ namespace SYTAREX.UI.Plastic
 			int x_text = x;
 			// Priority is disabled, then pressed or hover, then checked. An open drop-down forces
 			// the checked look over all of them.
-			ToolButton.ImageStateEnum requiredState = ToolButton.ImageStateEnum.Normal;
+			ImageStateEnum requiredState = ImageStateEnum.Normal;
 			if (!this.Enabled)
 			{
-				requiredState = ToolButton.ImageStateEnum.Disabled;
+				requiredState = ImageStateEnum.Disabled;
 			}
 			else if (this._blnMouseOver)
 			{
-				requiredState = (this._blnMouseDown ? ToolButton.ImageStateEnum.Pressed : ToolButton.ImageStateEnum.Hilight);
+				requiredState = (this._blnMouseDown ? ImageStateEnum.Pressed : ImageStateEnum.Hilight);
 			}
 			else if (this._blnChecked)
 			{
-				requiredState = ToolButton.ImageStateEnum.Checked;
+				requiredState = ImageStateEnum.Checked;
 			}
 			if (this._blnPopupVisible)
 			{
-				requiredState = ToolButton.ImageStateEnum.Checked;
+				requiredState = ImageStateEnum.Checked;
 			}
 			// A press on the body in OnArrow mode paints pressed only left of the divider, so the
 			// arrow zone keeps the hover look.
-			if (requiredState == ToolButton.ImageStateEnum.Pressed && this._LastX < this.ArrowX - 4 && this._DropArrowBehaviour == ToolButton.ToolButtonDropStyle.OnArrow)
+			if (requiredState == ImageStateEnum.Pressed && this._LastX < this.ArrowX - 4 && this._DropArrowBehaviour == ToolButtonDropStyle.OnArrow)
 			{
-				this.PaintBackground(dc, ToolButton.ImageStateEnum.Hilight);
+				this.PaintBackground(dc, ImageStateEnum.Hilight);
 				dc.SetClip(new Rectangle(0, 0, this.ArrowX - 4, base.Height));
-				this.PaintBackground(dc, ToolButton.ImageStateEnum.Pressed);
+				this.PaintBackground(dc, ImageStateEnum.Pressed);
 				dc.ResetClip();
 			}
 			else
@@ -444,7 +444,7 @@ namespace SYTAREX.UI.Plastic
 				width = this._bmpButtonGlyph.Width;
 			}
 			int p = 0;
-			if (this._TextAlignment == ToolButton.TextAlignments.Center)
+			if (this._TextAlignment == TextAlignments.Center)
 			{
 				// Centers glyph, 3 px pad and caption as one block. Width 100, glyph 16 and text
 				// 40 give 50 - 29.5, truncated to 20.
@@ -452,7 +452,7 @@ namespace SYTAREX.UI.Plastic
 				x = p;
 				x_text += p;
 			}
-			else if (this._TextAlignment == ToolButton.TextAlignments.Right)
+			else if (this._TextAlignment == TextAlignments.Right)
 			{
 				// Ends glyph, 3 px pad and caption 4 px short of the right edge, as Left starts 4 px in.
 				p = (int)((float)(this.Width - 8) - ((float)(width + 3) + sz.Width));
@@ -473,7 +473,7 @@ namespace SYTAREX.UI.Plastic
 			}
 			// Centers the caption on the 22 px height. A 13 px text height gives (int)4.5 + 1 = 5.
 			int y = (int)((float)11 - sz.Height / 2f) + 1;
-			if (requiredState == ToolButton.ImageStateEnum.Disabled)
+			if (requiredState == ImageStateEnum.Disabled)
 			{
 				dc.DrawString(this._strCaption, this.Font, Brushes.Gray, (float)x_text, (float)y, StringFormat.GenericTypographic);
 			}
@@ -485,18 +485,18 @@ namespace SYTAREX.UI.Plastic
 			{
 				Bitmap bmpArrow = Resources.PlasticToolButtonDropArrow;
 				dc.DrawImage(bmpArrow, this.ArrowX, 9);
-				if (this._DropArrowBehaviour == ToolButton.ToolButtonDropStyle.OnArrow)
+				if (this._DropArrowBehaviour == ToolButtonDropStyle.OnArrow)
 				{
 					dc.DrawLine(Pens.LightGray, this.ArrowX - 4, 2, this.ArrowX - 4, base.Height - 3);
 				}
 			}
 		}
 
-		private void PaintBackground(Graphics dc, ToolButton.ImageStateEnum State)
+		private void PaintBackground(Graphics dc, ImageStateEnum State)
 		{
 			// Invisible buttons draw no background when idle; disabled ones draw none when
 			// ShowDisabledBackground is false.
-			if ((State == ToolButton.ImageStateEnum.Normal && this._BackgroundStyle == ToolButton.ToolButtonBackground.Invisible) || (State == ToolButton.ImageStateEnum.Disabled && !this._blnShowDisabledBackground))
+			if ((State == ImageStateEnum.Normal && this._BackgroundStyle == ToolButtonBackground.Invisible) || (State == ImageStateEnum.Disabled && !this._blnShowDisabledBackground))
 			{
 				return;
 			}
@@ -506,16 +506,16 @@ namespace SYTAREX.UI.Plastic
 			default:
 				colors = PlasticGradientRenderer.ColorsEnabledNormal;
 				break;
-			case ToolButton.ImageStateEnum.Hilight:
+			case ImageStateEnum.Hilight:
 				colors = PlasticGradientRenderer.ColorsSelected;
 				break;
-			case ToolButton.ImageStateEnum.Pressed:
+			case ImageStateEnum.Pressed:
 				colors = PlasticGradientRenderer.ColorsPressed;
 				break;
-			case ToolButton.ImageStateEnum.Checked:
+			case ImageStateEnum.Checked:
 				colors = PlasticGradientRenderer.ColorsChecked;
 				break;
-			case ToolButton.ImageStateEnum.Disabled:
+			case ImageStateEnum.Disabled:
 				colors = PlasticGradientRenderer.ColorsDisabled;
 				break;
 			}
@@ -534,7 +534,7 @@ namespace SYTAREX.UI.Plastic
 		/// </summary>
 		protected override void OnClick(EventArgs e)
 		{
-			if (this._ButtonType == ToolButton.ToolButtonType.Toggle)
+			if (this._ButtonType == ToolButtonType.Toggle)
 			{
 				this._blnChecked = !this._blnChecked;
 				this.Invalidate();
@@ -547,7 +547,7 @@ namespace SYTAREX.UI.Plastic
 			}
 			else
 			{
-				if (this._blnShowArrow && this._DropArrowBehaviour == ToolButton.ToolButtonDropStyle.OnArrow)
+				if (this._blnShowArrow && this._DropArrowBehaviour == ToolButtonDropStyle.OnArrow)
 				{
 					// In OnArrow mode Click fires only if the last pointer x was left of the
 					// divider; arrow presses only open the drop-down.
@@ -649,7 +649,7 @@ namespace SYTAREX.UI.Plastic
 		private bool ValidDropLocation(MouseEventArgs e)
 		{
 			bool result;
-			if (this._DropArrowBehaviour == ToolButton.ToolButtonDropStyle.Always)
+			if (this._DropArrowBehaviour == ToolButtonDropStyle.Always)
 			{
 				result = true;
 			}
@@ -713,7 +713,7 @@ namespace SYTAREX.UI.Plastic
 			this.Invalidate();
 		}
 
-		public ToolButton.TextAlignments TextAlignment
+		public TextAlignments TextAlignment
 		{
 			get
 			{
