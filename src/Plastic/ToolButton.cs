@@ -448,14 +448,14 @@ namespace SYTAREX.UI.Plastic
 			{
 				// Centers glyph, 3 px pad and caption as one block. Width 100, glyph 16 and text
 				// 40 give 50 - 29.5, truncated to 20.
-				p = (int)((float)(this.Width / 2) - ((float)(width + 3) + sz.Width) / 2f);
+				p = (int)(this.Width / 2 - (width + PAD_GLYPH_CAPTION + sz.Width) / 2f);
 				x = p;
 				x_text += p;
 			}
 			else if (this._TextAlignment == TextAlignments.Right)
 			{
 				// Ends glyph, 3 px pad and caption 4 px short of the right edge, as Left starts 4 px in.
-				p = (int)((float)(this.Width - 8) - ((float)(width + 3) + sz.Width));
+				p = (int)(this.Width - 8 - (width + PAD_GLYPH_CAPTION + sz.Width));
 				x += p;
 				x_text += p;
 			}
@@ -469,17 +469,17 @@ namespace SYTAREX.UI.Plastic
 				{
 					ControlPaint.DrawImageDisabled(dc, this._bmpButtonGlyph, x, 3, Color.Gray);
 				}
-				x_text += this._bmpButtonGlyph.Width + 3;
+				x_text += this._bmpButtonGlyph.Width + PAD_GLYPH_CAPTION;
 			}
 			// Centers the caption on the 22 px height. A 13 px text height gives (int)4.5 + 1 = 5.
-			int y = (int)((float)11 - sz.Height / 2f) + 1;
+			int y = (int)(11 - sz.Height / 2f) + 1;
 			if (requiredState == ImageStateEnum.Disabled)
 			{
-				dc.DrawString(this._strCaption, this.Font, Brushes.Gray, (float)x_text, (float)y, StringFormat.GenericTypographic);
+				dc.DrawString(this._strCaption, this.Font, Brushes.Gray, x_text, y, StringFormat.GenericTypographic);
 			}
 			else
 			{
-				dc.DrawString(this._strCaption, this.Font, Brushes.Black, (float)x_text, (float)y, StringFormat.GenericTypographic);
+				dc.DrawString(this._strCaption, this.Font, Brushes.Black, x_text, y, StringFormat.GenericTypographic);
 			}
 			if (this._blnShowArrow)
 			{
@@ -648,20 +648,7 @@ namespace SYTAREX.UI.Plastic
 
 		private bool ValidDropLocation(MouseEventArgs e)
 		{
-			bool result;
-			if (this._DropArrowBehaviour == ToolButtonDropStyle.Always)
-			{
-				result = true;
-			}
-			else if (e.X >= this.ArrowX - 4)
-			{
-				result = true;
-			}
-			else
-			{
-				result = false;
-			}
-			return result;
+			return this._DropArrowBehaviour == ToolButtonDropStyle.Always || e.X >= this.ArrowX - 4;
 		}
 
 		/// <summary>
@@ -734,7 +721,7 @@ namespace SYTAREX.UI.Plastic
 			int width = 6;
 			if (this._bmpButtonGlyph != null)
 			{
-				width += this._bmpButtonGlyph.Width + 3;
+				width += this._bmpButtonGlyph.Width + PAD_GLYPH_CAPTION;
 			}
 			if (this._strCaption.Length > 0)
 			{
@@ -747,7 +734,7 @@ namespace SYTAREX.UI.Plastic
 			{
 				width += 8;
 			}
-			base.MinimumSize = new Size(width, 22);
+			base.MinimumSize = new Size(width, BUTTON_HEIGHT);
 		}
 	}
 }
