@@ -69,7 +69,7 @@ namespace SYTAREX.UI.Plastic {
             g.SetClip(myPath);
             var textRect = new RectangleF(rect.X + PAD, rect.Y + PAD, rect.Width - PAD * 2, rect.Height);
             if (_Image != null) {
-                g.DrawImage(_Image, rect.X + 2, rect.Y + PAD);
+                g.DrawImage(_Image, rect.X + PAD, rect.Y + PAD);
                 textRect.X += _Image.Width;
             }
             using (var titleFont = new Font(Parent.Font, FontStyle.Bold))

@@ -162,7 +162,7 @@ namespace SYTAREX.UI.Plastic
 					ControlPaint.DrawImageDisabled(g, mButtonGlyph, imgX, imgY, Color.Gray);
 				// The caption x advances past the glyph width plus 3. With a 16-pixel glyph it
 				// starts at 4 + 16 + 3 = 23.
-				x += mButtonGlyph.Width + 3;
+				x += mButtonGlyph.Width + PAD_GLYPH_CAPTION;
 			}
 
 			// Draw the caption
@@ -205,7 +205,7 @@ namespace SYTAREX.UI.Plastic
 		{
 			int nWidth = 6;
 			if (mButtonGlyph != null)
-				nWidth += mButtonGlyph.Width + 3;
+				nWidth += mButtonGlyph.Width + PAD_GLYPH_CAPTION;
 			if (mstrCaption.Length > 0) {
 				Graphics g = CreateGraphics();
 				nWidth += (int)g.MeasureString(mstrCaption, Font).Width;
