@@ -80,13 +80,13 @@ namespace SYTAREX.UI.Plastic
 
             List<ToolButton> buttons = new List<ToolButton>();
 
-            foreach (Control du in this.Controls)
+            foreach (Control control in this.Controls)
             {
                 // Buttons anchored right keep their position and are skipped.
-                if (du is ToolButton && (du.Anchor & AnchorStyles.Right) != AnchorStyles.Right)
+                if (control is ToolButton && (control.Anchor & AnchorStyles.Right) != AnchorStyles.Right)
                 {
 
-                    current = (ToolButton)du;
+                    current = (ToolButton)control;
 
                     //sorted by the left position below so the buttons keep their current order;
                     //buttons at the same left keep their order in Controls

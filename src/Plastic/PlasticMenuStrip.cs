@@ -19,12 +19,12 @@ namespace SYTAREX.UI.Plastic
 		public PlasticMenuStrip()
 		{
 			this.Renderer = new PlasticToolStripRenderer();
-			this.Font = PlasticMenuStrip.BestMenuUnicodeFont();
+			this.Font = BestMenuUnicodeFont();
 		}
 
 		public void SetBestUnicodeFont()
 		{
-			this.Font = PlasticMenuStrip.BestMenuUnicodeFont();
+			this.Font = BestMenuUnicodeFont();
 		}
 
 		/// <summary>
