@@ -139,8 +139,6 @@ namespace SYTAREX.UI.Plastic.Gallery
         /// </summary>
         internal void SetHeight()
         {
-            int iHeight = 0;
-
             int iImageHeight = 0, iTextHeight = 0;
             if (_imgImage != null)
                 iImageHeight = _imgImage.Height + _sizeImagePad.Height*2;
@@ -157,13 +155,13 @@ namespace SYTAREX.UI.Plastic.Gallery
                         Drawing.SizeF s1 = g.MeasureString(_strCaption, fontBold, _width);
                         Drawing.SizeF s2 = g.MeasureString(_strDesciption, font, _width);
 
-                        iHeight = (int)(s1.Height + s2.Height) + 6;
+                        iTextHeight = (int)(s1.Height + s2.Height) + 6;
                     }
                 }
 
             }
 
-            Client.Height = (iHeight > iImageHeight) ? iHeight : iImageHeight;
+            Client.Height = (iTextHeight > iImageHeight) ? iTextHeight : iImageHeight;
         }
         public void Paint(System.Windows.Forms.PaintEventArgs e, bool MouseOver, bool MouseDown, Drawing.Color BackColor, Drawing.Color SeperatorColor, bool Selected, bool ShowSelectionHilight)
         {
@@ -204,21 +202,21 @@ namespace SYTAREX.UI.Plastic.Gallery
                 {
                     // Measured at the wrap width so the description can start below a caption that
                     // wraps.
-                    Drawing.SizeF F = e.Graphics.MeasureString(_strCaption, fontBold, _width);
+                    Drawing.SizeF sizeCaption = e.Graphics.MeasureString(_strCaption, fontBold, _width);
 
                     // The description is drawn only when the caption is not empty.
                     if (_strCaption.Length > 0)
                     {
                         // Wrapped at the width it was measured at.
-                        e.Graphics.DrawString(_strCaption, fontBold, brTextColor, new Drawing.RectangleF(Client.X + iImagePad, Client.Y + 2, _width, F.Height));
+                        e.Graphics.DrawString(_strCaption, fontBold, brTextColor, new Drawing.RectangleF(Client.X + iImagePad, Client.Y + 2, _width, sizeCaption.Height));
 
                         if (_strDesciption.Length > 0)
                         {
                             // The text area is inset 2 pixels from the top and shrunk by 4, then
                             // shifted down past the caption.
                             Drawing.Rectangle rectDesc = new Drawing.Rectangle(Client.X + iImagePad, Client.Y + 2, Client.Width - iImagePad - 4, Client.Height - 4);
-                            rectDesc.Y += (int)F.Height;
-                            rectDesc.Height -= (int)F.Height;
+                            rectDesc.Y += (int)sizeCaption.Height;
+                            rectDesc.Height -= (int)sizeCaption.Height;
 
                             e.Graphics.DrawString(_strDesciption, font, brTextColor, rectDesc);
                         }
