@@ -438,24 +438,24 @@ namespace SYTAREX.UI.Plastic
 				this.PaintBackground(dc, requiredState);
 			}
 			SizeF sz = dc.MeasureString(this._strCaption, this.Font);
-			int width = 0;
+			int glyphWidth = 0;
 			if (this._bmpButtonGlyph != null)
 			{
-				width = this._bmpButtonGlyph.Width;
+				glyphWidth = this._bmpButtonGlyph.Width;
 			}
 			int p = 0;
 			if (this._TextAlignment == TextAlignments.Center)
 			{
 				// Centers glyph, 3 px pad and caption as one block. Width 100, glyph 16 and text
 				// 40 give 50 - 29.5, truncated to 20.
-				p = (int)(this.Width / 2 - (width + PAD_GLYPH_CAPTION + sz.Width) / 2f);
+				p = (int)(this.Width / 2 - (glyphWidth + PAD_GLYPH_CAPTION + sz.Width) / 2f);
 				x = p;
 				x_text += p;
 			}
 			else if (this._TextAlignment == TextAlignments.Right)
 			{
 				// Ends glyph, 3 px pad and caption 4 px short of the right edge, as Left starts 4 px in.
-				p = (int)(this.Width - 8 - (width + PAD_GLYPH_CAPTION + sz.Width));
+				p = (int)(this.Width - 8 - (glyphWidth + PAD_GLYPH_CAPTION + sz.Width));
 				x += p;
 				x_text += p;
 			}
