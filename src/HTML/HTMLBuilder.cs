@@ -540,9 +540,9 @@ namespace SYTAREX.UI.HTML
         /// </summary>
         public bool IsNumeric(string val)
         {
-            double obj;
+            double d;
             return double.TryParse(val, System.Globalization.NumberStyles.Any,
-                                                    System.Globalization.CultureInfo.CurrentCulture, out obj);
+                                                    System.Globalization.CultureInfo.CurrentCulture, out d);
         }
 
         /// <summary>
@@ -553,7 +553,7 @@ namespace SYTAREX.UI.HTML
         {
             if (Value is DBNull || Value == null)
             {
-                return HTMLBuilder.NBSP;
+                return NBSP;
             }
 
             try
@@ -564,7 +564,7 @@ namespace SYTAREX.UI.HTML
             {
             }
 
-            return HTMLBuilder.NBSP;
+            return NBSP;
         }
 
 
