@@ -488,7 +488,6 @@ namespace SYTAREX.UI.HTML
                     }
                 }
                 var bgcolor = "";
-                var DataTable = source;
                 int Count = 0;
                 var style = "";
                 bool firstCol = true;
@@ -533,7 +532,7 @@ namespace SYTAREX.UI.HTML
                 {
                     firstCol = true;
                     TableRow();
-                    foreach (DataColumn c in DataTable.Table.Columns)
+                    foreach (DataColumn c in source.Table.Columns)
                     {
                         var val = SafeToString(row[c.ColumnName]);
                         if (Count % 2 == 0) { bgcolor = "bgcolor=\"#F7F3F7\""; }
@@ -563,7 +562,7 @@ namespace SYTAREX.UI.HTML
                             //char auto date detection
                             if (c.ColumnName.ToLower().Contains("date")) {
                                 //find numerical storage
-                                if (c.DataType == typeof(int) || c.DataType == typeof(short) | c.DataType == typeof(int) || c.DataType == typeof(long)) {
+                                if (c.DataType == typeof(int) || c.DataType == typeof(short) || c.DataType == typeof(long)) {
                                     TableCell(bgcolor + style, SafeDataCaster.ToDateTime(row[c.ColumnName]).ToString(_strDateFormat));    
                                     continue;
                                 }
