@@ -204,8 +204,8 @@ namespace SYTAREX.UI.Graphite
             }
 
             FilterBuilderField field = _colFields[fieldName];
-            FilterBuilderItem FBI = AddCriteria(field);
-            FBI.Value = fieldValue;
+            FilterBuilderItem item = AddCriteria(field);
+            item.Value = fieldValue;
             return true;
         }
 
