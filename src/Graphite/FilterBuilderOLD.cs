@@ -279,8 +279,6 @@ namespace SYTAREX.UI.Graphite
         }
         private void panelHeader_Paint(object sender, PaintEventArgs e)
         {
-            Graphics grfx = e.Graphics;
-
             using (LinearGradientBrush br = new LinearGradientBrush(new Point(0, 0), new Point(0, panelHeader.Height), Color.FromArgb(249, 249, 249), Color.FromArgb(200, 200, 200)))
                 e.Graphics.FillRectangle(br, panelHeader.ClientRectangle);
             e.Graphics.DrawLine(Pens.DarkGray, 0, 0, this.Width, 0);
