@@ -107,12 +107,12 @@ namespace SYTAREX.UI.Misc
 
 					// Each glyph is centred in its cell at (i - 1) * w + w / 2. For example, w =
 					// 20 gives centres at 10, 30, 50, 70 and 90.
-					g.DrawString(chrPrint, Font, brush, ((i - 1) * _sizeMax.Width) + (_sizeMax.Width / (float)2), (float)0, sFormat);
+					g.DrawString(chrPrint, Font, brush, ((i - 1) * _sizeMax.Width) + (_sizeMax.Width / 2), 0, sFormat);
 				}
 			}
 			finally
 			{
-				if (sFormat != null) ((IDisposable)(sFormat)).Dispose();
+				if (sFormat != null) sFormat.Dispose();
 				brush.Dispose();
 			}
 		}
@@ -126,7 +126,7 @@ namespace SYTAREX.UI.Misc
 				// The value is floor((x + 0.75w) / w), so a cell counts once the pointer is past
 				// its first quarter. For example, with w = 20, x = 4 gives 0 and x = 5 gives 1.
 				// This writes the field directly, bypassing the Value setter.
-				_intValue = (int)(((float)e.X + (_sizeMax.Width * (float).75)) / _sizeMax.Width);
+				_intValue = (int)((e.X + (_sizeMax.Width * .75f)) / _sizeMax.Width);
 				Invalidate();
 			}
 		}
