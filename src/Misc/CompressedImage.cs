@@ -87,7 +87,7 @@ namespace SYTAREX.UI.Misc
                 else
                 {
                     _decompressed = null;
-                    _stream = new MemoryStream(Convert.FromBase64String(value.ToString()));
+                    _stream = new MemoryStream(Convert.FromBase64String(value));
                     CheckImageCompression();
                 }
                 ResetSize();
@@ -269,9 +269,9 @@ namespace SYTAREX.UI.Misc
         /// <summary>
         /// Requires _decompressed to be set already, for example by a prior read of Image.
         /// </summary>
-        public void RotateFlip(RotateFlipType y)
+        public void RotateFlip(RotateFlipType rotateFlipType)
         {
-            _decompressed.RotateFlip(y);
+            _decompressed.RotateFlip(rotateFlipType);
             _stream = new System.IO.MemoryStream();
             _decompressed.Save(_stream, System.Drawing.Imaging.ImageFormat.Png);
         }
