@@ -9,7 +9,7 @@ namespace SYTAREX.UI.Misc
 
 		static ValueChangedEventArgs()
 		{
-			ValueChangedEventArgs.Empty = new ValueChangedEventArgs();
+			Empty = new ValueChangedEventArgs();
 		}
 	}
 }
