@@ -130,7 +130,7 @@ namespace SYTAREX.UI.Popups
                     sz.Width = szText.Width;
 
                 // Set heihgt
-                sz.Height = (int)(szText.Height + (6 * 2));
+                sz.Height = szText.Height + (PAD * 2);
             }
 
             if (_strDescription.Length > 0)
