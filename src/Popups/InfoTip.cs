@@ -165,7 +165,7 @@ namespace SYTAREX.UI.Popups
 			this.Invalidate();
 			// Raised before the content is applied, so handlers can still change InfoHTML and
 			// InfoSize.
-			if (!(PopupOpening == null))
+			if (PopupOpening != null)
 			{
 				PopupOpening(this, null);
 			}

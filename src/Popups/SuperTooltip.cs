@@ -273,11 +273,7 @@ namespace SYTAREX.UI.Popups
 
         public bool CanExtend(object extendee)
         {
-            if (extendee is Control || extendee is ToolStripItem)
-            {
-                return true;
-            }
-            return false;
+            return extendee is Control || extendee is ToolStripItem;
         }
 
         /// <summary>
