@@ -46,31 +46,31 @@ namespace SYTAREX.UI.Style {
                 FULL_SIZE = 34;
                 CELL_SIZE = 11;
             }
-            var intSize = new Size(FULL_SIZE, FULL_SIZE);
-            MinimumSize = intSize;
-            MaximumSize = intSize;
-            Size = intSize;
+            var sizFull = new Size(FULL_SIZE, FULL_SIZE);
+            MinimumSize = sizFull;
+            MaximumSize = sizFull;
+            Size = sizFull;
         }
 
         private void StyleAlignment_Paint(object sender, System.Windows.Forms.PaintEventArgs e) {
-            var intPowerBIxStyle = 0;
-            if (!Enabled) intPowerBIxStyle = 3;
+            var intState = 0;
+            if (!Enabled) intState = 3;
             System.Drawing.Bitmap bmpBackground;
             if ((_Size == StyleAlignmentSize.Small)) bmpBackground = SYTAREX.UI.Properties.Resources.AlignmentBG; else bmpBackground = SYTAREX.UI.Properties.Resources.AlignmentBGBig;
             var grfx = e.Graphics;
             grfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             // The sprite stacks its states vertically in FULL_SIZE blocks: 0 normal, 1 hover, 2
             // pressed, 3 disabled. When small and pressed, it is read from y = 44.
-            grfx.DrawImage(bmpBackground, new System.Drawing.Rectangle(0, 0, FULL_SIZE, FULL_SIZE), new System.Drawing.Rectangle(0, intPowerBIxStyle * FULL_SIZE, FULL_SIZE, FULL_SIZE), GraphicsUnit.Pixel);
+            grfx.DrawImage(bmpBackground, new System.Drawing.Rectangle(0, 0, FULL_SIZE, FULL_SIZE), new System.Drawing.Rectangle(0, intState * FULL_SIZE, FULL_SIZE, FULL_SIZE), GraphicsUnit.Pixel);
             if ((Enabled)) {
                 System.Drawing.Point pntRegion;
                 if ((_blnMouseOver)) {
                     pntRegion = GetAlignmentRegion(_styleMouseOver);
-                    intPowerBIxStyle = 1;
-                    if ((_blnMouseDown)) intPowerBIxStyle = 2;
+                    intState = 1;
+                    if ((_blnMouseDown)) intState = 2;
                     // Only the hovered cell is copied from the hover or pressed block, at the same
                     // offset inside that block.
-                    grfx.DrawImage(bmpBackground, new System.Drawing.Rectangle(pntRegion.X, pntRegion.Y, CELL_SIZE, CELL_SIZE), new System.Drawing.Rectangle(pntRegion.X, intPowerBIxStyle * FULL_SIZE + pntRegion.Y, CELL_SIZE, CELL_SIZE), GraphicsUnit.Pixel);
+                    grfx.DrawImage(bmpBackground, new System.Drawing.Rectangle(pntRegion.X, pntRegion.Y, CELL_SIZE, CELL_SIZE), new System.Drawing.Rectangle(pntRegion.X, intState * FULL_SIZE + pntRegion.Y, CELL_SIZE, CELL_SIZE), GraphicsUnit.Pixel);
                 }
                 pntRegion = GetAlignmentRegion(_styleAlignment);
                 // The dot is centred in its cell: 1+5+1 = 7 when small, 2+7+2 = 11 when big.
