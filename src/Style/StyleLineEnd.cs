@@ -97,11 +97,11 @@ namespace SYTAREX.UI.Style
 
             Image Icon;
 
-            if (_PreviewStyle == StyleLineEnd.LineCapModes.End)
+            if (_PreviewStyle == LineCapModes.End)
             {
                 Icon = SYTAREX.UI.Properties.Resources.SMStyleCapEnd;
             }
-            else if (_PreviewStyle == StyleLineEnd.LineCapModes.Start)
+            else if (_PreviewStyle == LineCapModes.Start)
             {
                 Icon = SYTAREX.UI.Properties.Resources.SMStyleCapStart;
             }
@@ -117,9 +117,9 @@ namespace SYTAREX.UI.Style
                 // Three slices: a 1-pixel column from x 2 stretched across the middle, 3 pixels on
                 // the left and 9 on the right. At width 40 the middle spans x 3 to 30 and the
                 // right cap starts at 31.
-                grfx.DrawImage(bmpBackground, new Rectangle(3, 0, Width - 3 - 9, 15), new Rectangle(2, offY*15,1, 15), GraphicsUnit.Pixel);
-                grfx.DrawImage(bmpBackground, new Rectangle(0, 0, 3, 15), new Rectangle(0, offY * 15, 3, 15), GraphicsUnit.Pixel);
-                grfx.DrawImage(bmpBackground, new Rectangle(Width-9, 0, 9, 15), new Rectangle(5, offY*15, 9, 15), GraphicsUnit.Pixel);
+                grfx.DrawImage(bmpBackground, new Rectangle(BUTTON_LEFT, 0, Width - BUTTON_LEFT - BUTTON_RIGHT, BUTTON_HEIGHT), new Rectangle(2, offY * BUTTON_HEIGHT, 1, BUTTON_HEIGHT), GraphicsUnit.Pixel);
+                grfx.DrawImage(bmpBackground, new Rectangle(0, 0, BUTTON_LEFT, BUTTON_HEIGHT), new Rectangle(0, offY * BUTTON_HEIGHT, BUTTON_LEFT, BUTTON_HEIGHT), GraphicsUnit.Pixel);
+                grfx.DrawImage(bmpBackground, new Rectangle(Width - BUTTON_RIGHT, 0, BUTTON_RIGHT, BUTTON_HEIGHT), new Rectangle(5, offY * BUTTON_HEIGHT, BUTTON_RIGHT, BUTTON_HEIGHT), GraphicsUnit.Pixel);
 
                 if (Enabled)
                 {
