@@ -160,12 +160,10 @@ namespace SYTAREX.UI.Style
             if (LineCapStyle == System.Drawing.Drawing2D.LineCap.Custom) return;
             if (LineCapStyle == System.Drawing.Drawing2D.LineCap.AnchorMask) return;
 
-            System.Drawing.Size imgSize = menuPopup.ImageScalingSize;
-
             // The preview is as wide as the menu's image scaling size, 60 pixels, and 16 high.
-            Image img = new Bitmap(imgSize.Width, 16, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            Image img = new Bitmap(menuPopup.ImageScalingSize.Width, 16, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             Graphics grpx = Graphics.FromImage(img);
-            Pen pen = new Pen(Color.Black, 7);
+            Pen pen = new Pen(Color.Black, PREVIEW_WEIGHT);
             if (_PreviewStyle == LineCapModes.Start || _PreviewStyle == LineCapModes.Both)
             {
                 pen.StartCap = LineCapStyle;
@@ -181,8 +179,8 @@ namespace SYTAREX.UI.Style
             grpx.Dispose();
 
             // The item text is the enum name; Tag carries the value LineStyle_Click reads back.
-            ToolStripItem x = menuPopup.Items.Add(LineCapStyle.ToString(), img, LineStyle_Click);
-            x.Tag = LineCapStyle;
+            ToolStripItem item = menuPopup.Items.Add(LineCapStyle.ToString(), img, LineStyle_Click);
+            item.Tag = LineCapStyle;
         }
 
         private void LineStyle_Click(object sender, EventArgs e)
