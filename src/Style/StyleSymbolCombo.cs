@@ -56,19 +56,19 @@ namespace SYTAREX.UI.Style {
                 // row 1 is hover. Corners are copied 4×4 from source columns 0 and 11, and edges
                 // and centre are stretched from 1-pixel strips. For row 1 the bottom edge is read
                 // at y = 15 + 11 = 26.
-                var bitmaptsCombo = SYTAREX.UI.Properties.Resources.MetalColorSquarePicker;
+                var bmpBackground = SYTAREX.UI.Properties.Resources.MetalColorSquarePicker;
                 var intWidth = Width - 4 - 4;
                 var intHeight = Height - 4 - 4;
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(4, 4, intWidth, intHeight), new System.Drawing.Rectangle(2, BUTTON_HEIGHT * row + 4, 1, 7), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(0, 4, 4, intHeight), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row + 4, 4, 7), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(Width - 4, 4, 4, intHeight), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row + 4, 4, 7), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(4, 0, intWidth, 4), new System.Drawing.Rectangle(3, BUTTON_HEIGHT * row, 1, 4), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(4, Height - 4, intWidth, 4), new System.Drawing.Rectangle(3, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 1, 4), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(0, 0, 4, 4), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row, 4, 4), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(Width - 4, 0, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row, 4, 4), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(0, Height - 4, 4, 4), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
-                graphics.DrawImage(bitmaptsCombo, new System.Drawing.Rectangle(Width - 4, Height - 4, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
-                bitmaptsCombo.Dispose();
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(4, 4, intWidth, intHeight), new System.Drawing.Rectangle(2, BUTTON_HEIGHT * row + 4, 1, 7), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(0, 4, 4, intHeight), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row + 4, 4, 7), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(Width - 4, 4, 4, intHeight), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row + 4, 4, 7), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(4, 0, intWidth, 4), new System.Drawing.Rectangle(3, BUTTON_HEIGHT * row, 1, 4), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(4, Height - 4, intWidth, 4), new System.Drawing.Rectangle(3, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 1, 4), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(0, 0, 4, 4), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row, 4, 4), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(Width - 4, 0, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row, 4, 4), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(0, Height - 4, 4, 4), new System.Drawing.Rectangle(0, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
+                graphics.DrawImage(bmpBackground, new System.Drawing.Rectangle(Width - 4, Height - 4, 4, 4), new System.Drawing.Rectangle(11, BUTTON_HEIGHT * row + BUTTON_HEIGHT - 4, 4, 4), GraphicsUnit.Pixel);
+                bmpBackground.Dispose();
                 // The arrow is drawn 2 pixels in from the bottom-right corner, over the skin.
                 using (var ArrowBmp = SYTAREX.UI.Properties.Resources.PickerArrow) {
                     graphics.DrawImage(ArrowBmp, Width - ArrowBmp.Width - 2, Height - ArrowBmp.Height - 2);
