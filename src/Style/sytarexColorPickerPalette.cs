@@ -207,14 +207,14 @@ namespace SYTAREX.UI.Style
                 // right is clear, which matches slider value 0 at the left.
                 Rectangle r = new Rectangle(0, 0, 152, 8);
                 // The incoming alpha is ignored, so any preview alpha draws the same gradient.
-                Color topColor = Color.FromArgb(255, PreviewColor);
-                Color bottomColor = Color.FromArgb(0, PreviewColor);
+                Color leftColor = Color.FromArgb(255, PreviewColor);
+                Color rightColor = Color.FromArgb(0, PreviewColor);
                 // The texture is laid down first so it shows through the fading end.
                 using (Bitmap pattern = Resources.TransPat)
                 using (TextureBrush tb = new TextureBrush(pattern))
                 {
                     grp.FillRectangle(tb, r);
-                    using (Brush br = new System.Drawing.Drawing2D.LinearGradientBrush(r, topColor, bottomColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
+                    using (Brush br = new System.Drawing.Drawing2D.LinearGradientBrush(r, leftColor, rightColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
                         grp.FillRectangle(br, r);
                 }
                 this.Alpha.Invalidate();
