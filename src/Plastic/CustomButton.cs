@@ -10,13 +10,13 @@ namespace SYTAREX.UI.Plastic
     public partial class CustomButton : Control
     {
 
-        /// <summary>
-        /// ButtonImage is a vertical strip of five equal cells in the order of ImageStateEnum.
-        /// </summary>
         bool _blnChecked;
         bool _blnMouseDown;
         bool _blnMouseOver;
         ToolButtonType _ButtonType;
+        /// <summary>
+        /// ButtonImage is a vertical strip of five equal cells in the order of ImageStateEnum.
+        /// </summary>
         Bitmap _bmpCustomDraw = global::SYTAREX.UI.Properties.Resources.CustomButton;
 
         public enum ToolButtonType
