@@ -72,7 +72,7 @@ namespace SYTAREX.UI.Misc
 				// get the size of the star and hold that value as the tallest
 				SizeF tempStar = g.MeasureString(_chrStar, Font);
 
-				// get the size of the block, it will eventully be the _maxSize        
+				// get the size of the block, it will eventully be the _sizeMax        
 				SizeF tempDot = g.MeasureString(_chrDot, Font);
 
 				//asssume that the star is the tallest 

@@ -55,8 +55,6 @@ namespace SYTAREX.UI.Misc
 			if (this.Height <= _tracker.Bounds.Height * 2)
 				return false;
 
-            //store the value before we change it
-			int oldValue = (int)this.Value;
             // The offset puts the pointer at the thumb's centre. Its travel is Height minus two
             // thumb heights, e.g. 100 gives 78.
             if (SetPercentage(y - _tracker.Bounds.Height / 2 + 1,

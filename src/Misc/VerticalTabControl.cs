@@ -134,8 +134,7 @@ namespace SYTAREX.UI.Misc
         {
             get
             {
-                Size _Size = base.ItemSize;
-                return new Size(_Size.Height, base.ItemSize.Width);
+                return new Size(base.ItemSize.Height, base.ItemSize.Width);
             }
             set
             {
