@@ -23,6 +23,7 @@ namespace SYTAREX.UI.Popups
 		protected override void OnMouseLeave(System.EventArgs e)
 		{
 			base.OnMouseLeave(e);
+			if (_Parent == null) return;
 			// MouseLeave also fires when the cursor moves onto a child control. Closing only when
 			// the cursor is outside the drop-down, inset by one pixel, keeps the popup open in
 			// that case.

@@ -63,6 +63,7 @@ namespace SYTAREX.UI.Tests
                 Assert.True(dd.Visible);
                 Ui.Leave(child);
                 Assert.False(dd.Visible);
+                Ui.Leave(content);
             }
         }
 
