@@ -728,11 +728,11 @@ namespace SYTAREX.UI.HTML
            var URL = e.Url.OriginalString;
 
             if(URL.ToLower().Contains("find://")) {
-                URL = URL.Substring(URL.IndexOf("find://"));
+                URL = URL.Substring(URL.ToLower().IndexOf("find://"));
             }
             if (URL.ToLower().Contains("cmd://"))
             {
-                URL = URL.Substring(URL.IndexOf("cmd://"));
+                URL = URL.Substring(URL.ToLower().IndexOf("cmd://"));
             }
             if (URL.ToLower().StartsWith("find://")) {
                 e.Cancel = true;

@@ -154,9 +154,9 @@ namespace SYTAREX.UI.Tests
         }
 
         [Theory]
-        [InlineData("find://Ab12/", "Ab12", null)]
+        [InlineData("FIND://Ab12/", "Ab12", null)]
         [InlineData("file:///tmp/find://K7", "K7", null)]
-        [InlineData("cmd://Refresh/x", null, "Refreshx")]
+        [InlineData("Cmd://Refresh/x", null, "Refreshx")]
         [InlineData("file:///tmp/page.html", null, null)]
         public void Browser_Navigating_LinksCancelledAndRaised(string url, string find, string cmd)
         {
